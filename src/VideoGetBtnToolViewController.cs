@@ -1,5 +1,5 @@
 using LitJson;
-using Mon.ResourceManagment;
+using BrameToUtil;
 using BrameTo;
 using UnityEngine;
 using UnityEngine.Networking;

@@ -42,7 +42,7 @@ namespace BrameTo
             }
         }
 
-        public static void CoinFlyAni(TextMeshProUGUI targetTxt, Transform target, Vector2 worldPos, double lastCash, double addCash, int count = 6, Action afterFinished = null)
+        public static void CoinFlyAni(TextMeshProUGUI targetTxt, Transform target, Vector2 worldPos, double lastCash, double addCash = 0, int count = 6, Action afterFinished = null)
         {
             
             // A missing text or target returns without calling afterFinished, unlike a missing

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Graphs;
 using BrameToUtil;
 using System.Text;
 using System;

@@ -3,6 +3,43 @@ using UnityEngine;
 
 namespace BrameTo
 {
+    /// <summary>
+    /// Stand-in for the client of the game's reporting server, which can't be had here: each
+    /// report is only logged.
+    /// </summary>
+    public class Server : MonoSingleton<Server>
+    {
+        public void ReportLevelStart(string game, string stage, int level)
+        {
+            Debug.Log("ReportLevelStart " + game + " " + stage + " " + level);
+        }
+
+        public void ReportLevelSucceed(string game, string stage, int level)
+        {
+            Debug.Log("ReportLevelSucceed " + game + " " + stage + " " + level);
+        }
+
+        public void ReportRewardedVideoAdShow(string platform, string placement)
+        {
+            Debug.Log("ReportRewardedVideoAdShow " + platform + " " + placement);
+        }
+
+        public void ReportRewardedVideoAdClick(string platform, string placement)
+        {
+            Debug.Log("ReportRewardedVideoAdClick " + platform + " " + placement);
+        }
+
+        public void ReportInterstitialAdShow(string platform, string placement)
+        {
+            Debug.Log("ReportInterstitialAdShow " + platform + " " + placement);
+        }
+
+        public void ReportInterstitialAdClick(string platform, string placement)
+        {
+            Debug.Log("ReportInterstitialAdClick " + platform + " " + placement);
+        }
+    }
+
     // 用户日数据
     public class UserDailyData : UserDataBase
     {

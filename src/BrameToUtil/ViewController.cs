@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace BrameToUtil
+{
+    /// <summary>
+    /// Opens views from Prefabs/View/ on the normal or the popup layer and closes them by path.
+    /// </summary>
+    public static class ViewController
+    {
+        private const int NORMAL_LAYER = 10;
+        private const int POPUP_LAYER = 20;
+
+        private static Dictionary<string, List<GameObject>> mOpenViews = new Dictionary<string, List<GameObject>>();
+
+        public static void InitController()
+        {
+            mOpenViews.Clear();
+            WindowManager.GetWindow(NORMAL_LAYER);
+            WindowManager.GetWindow(POPUP_LAYER);
+        }
+
+        public static GameObject ShowNormalView(string path)
+        {
+            return ShowView(path, NORMAL_LAYER);
+        }
+
+        public static GameObject ShowPopUpView(string path)
+        {
+            return ShowView(path, POPUP_LAYER);
+        }
+
+        private static GameObject ShowView(string path, int layer)
+        {
+            GameObject prefab = Resources.Load<GameObject>("Prefabs/View/" + path);
+            GameObject view = Object.Instantiate(prefab, WindowManager.GetWindow(layer).transform);
+            view.name = prefab.name;
+            // The last opened view lies on top of its layer.
+            view.transform.SetAsLastSibling();
+            if (!mOpenViews.ContainsKey(path))
+            {
+                mOpenViews[path] = new List<GameObject>();
+            }
+            mOpenViews[path].Add(view);
+            return view;
+        }
+
+        /// <summary>
+        /// Unregisters the view at once, so showing the same path again opens a fresh one, and
+        /// destroys it at the end of the frame.
+        /// </summary>
+        public static void CloseView(string path, System.Action onClosed = null)
+        {
+            if (!mOpenViews.TryGetValue(path, out List<GameObject> views))
+            {
+                return;
+            }
+            mOpenViews.Remove(path);
+            foreach (GameObject view in views)
+            {
+                Object.Destroy(view);
+            }
+            onClosed?.Invoke();
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The game's singletons are static, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the host does: a new scene, fresh singletons and, unless kept, an empty
+/// save folder.
+/// </summary>
+public static class GameScene
+{
+    public static string SaveFolder;
+
+    public static void Start(bool keepSaves = false)
+    {
+        Engine.Reset();
+        if (!keepSaves)
+        {
+            SaveFolder = Path.Combine(Path.GetTempPath(), "idiom-tests", Guid.NewGuid().ToString("N"));
+        }
+        Application.persistentDataPath = SaveFolder;
+        foreach (Type type in typeof(BrameTo.GameManager).Assembly.GetTypes())
+        {
+            for (Type t = type.BaseType; t != null; t = t.BaseType)
+            {
+                if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(Singleton<>) || t.GetGenericTypeDefinition() == typeof(MonoSingleton<>)))
+                {
+                    t.GetField("sInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+                }
+            }
+        }
+        LevelListViewController.gameType = GameType.IdiomGame;
+        Program.LoadScene();
+        Engine.RunFrame();
+    }
+
+    public static string Text(string path)
+    {
+        string line = Player.Show().Split('\n').Single(l => l.StartsWith(path + " \"") || l.Contains("/" + path + " \""));
+        int start = line.IndexOf('"') + 1;
+        return line.Substring(start, line.LastIndexOf('"') - start);
+    }
+}
