@@ -1296,7 +1296,7 @@ public class CombinationGameViewController : Singleton<CombinationGameViewContro
 
     public void ShowStarAni(Vector3 startPos)
     {
-        FlyAniController.StarFlyAni(mStarText.GetComponent<TextMeshProUGUI>(), mStarImage, startPos, mCurrentLevelStarCount,0, mCurrentLevelStarRewardTimes,null);
+        FlyAniController.StarFlyAni(mStarText.GetComponent<TextMeshProUGUI>(), mStarImage, startPos, mCurrentLevelStarCount, mCurrentLevelStarRewardTimes, mCurrentLevelStarRewardTimes,null);
 
         // Plays one star sound per two multiplier steps, with at least one.
         int times = mCurrentLevelStarRewardTimes / 2;

@@ -65,13 +65,13 @@ public class GameView : MonoBehaviour
         InitButton();
         InitTranslationImage();
         // mainGame
-        InitTranslationListView();
         InitCurrentLevelText();
         // ui widget
         InitCoinCount();
         InitProgress();
         RefreshCurrentLevel();
         InitControllerAction();
+        InitTranslationListView();
         InitHandDetector();
         BuildTiles();
         InitBtnCount();
@@ -193,16 +193,16 @@ public class GameView : MonoBehaviour
     public void InitTranslationListView() {
         // This call is made before the list is initialised; its result is discarded here.
         Singleton<GameViewController>.Instance.GetTranslation();
-        // A count of -1 makes the list unbounded, so it scrolls endlessly and each index is mapped
-        // back onto a real clue in GetItemByIndex.
-        mLoopListView.InitListView(-1, GetItemByIndex);
-        mLoopListView.mOnEndDragAction = OnEndDrag;
-        mLoopListView.mOnSnapNearestChanged = OnSnapNearestChanged;
         // The seek, hint and shown-animation lists are per level, so they are cleared whenever the
         // list is rebuilt.
         Singleton<GameViewController>.Instance.ClearSeekList();
         Singleton<GameViewController>.Instance.ClearHintList();
         Singleton<GameViewController>.Instance.ClearShownAniList();
+        // A count of -1 makes the list unbounded, so it scrolls endlessly and each index is mapped
+        // back onto a real clue in GetItemByIndex.
+        mLoopListView.InitListView(-1, GetItemByIndex);
+        mLoopListView.mOnEndDragAction = OnEndDrag;
+        mLoopListView.mOnSnapNearestChanged = OnSnapNearestChanged;
     }
     private LoopListViewItem2 GetItemByIndex(LoopListView2 listView, int index) {
         // create a listview item

@@ -756,7 +756,7 @@ public class GameViewController : Singleton<GameViewController>
         FlyAniController.StarFlyAni(mStarText.GetComponent<TextMeshProUGUI>(),
                                     mStarImage, startPos,
                                     this.mCurrentLevelStarCount,
-                                    0, this.mCurrentLevelStarRewardTimes);
+                                    this.mCurrentLevelStarRewardTimes, this.mCurrentLevelStarRewardTimes);
         // Star sounds play about half as many times as the multiplier, at least once; x5 plays 2.
         int times = this.mCurrentLevelStarRewardTimes / 2;
         if (times == 0)

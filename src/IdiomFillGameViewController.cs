@@ -1436,7 +1436,7 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
 
     public void ShowStarAni(Vector3 startPos)
     {
-        FlyAniController.StarFlyAni(mStarText.GetComponent<TextMeshProUGUI>(), mStarImage, startPos, mCurrentLevelStarCount, 0, mCurrentLevelStarRewardTimes);
+        FlyAniController.StarFlyAni(mStarText.GetComponent<TextMeshProUGUI>(), mStarImage, startPos, mCurrentLevelStarCount, mCurrentLevelStarRewardTimes, mCurrentLevelStarRewardTimes);
         // Plays one star sound per two multiplier steps, at least one. For example, x5 gives 2
         // sounds, 0.075 s apart.
         int times = mCurrentLevelStarRewardTimes / 2;

@@ -1022,7 +1022,7 @@ public class PoetryGameViewController : Singleton<PoetryGameViewController>
 #endregion
     public void ShowStarAni(Vector3 startPos)
     {
-        FlyAniController.StarFlyAni(mStarText.GetComponent<TextMeshProUGUI>(), mStarImage, startPos, mCurrentLevelStarCount, 0, mCurrentLevelStarRewardTimes);
+        FlyAniController.StarFlyAni(mStarText.GetComponent<TextMeshProUGUI>(), mStarImage, startPos, mCurrentLevelStarCount, mCurrentLevelStarRewardTimes, mCurrentLevelStarRewardTimes);
         // One star sound per two multiplier steps, with at least one. Example: x5 plays 2 sounds.
         var soundCount = mCurrentLevelStarRewardTimes / 2;
 

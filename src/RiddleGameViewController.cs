@@ -791,7 +791,7 @@ public class RiddleGameViewController : Singleton<RiddleGameViewController>
 
     public void ShowStarAni(Vector3 startPos)
     {
-        FlyAniController.StarFlyAni(mStarText.GetComponent<TextMeshProUGUI>(), mStarImage, startPos, mCurrentLevelStarCount, 0, mCurrentLevelStarRewardTimes);
+        FlyAniController.StarFlyAni(mStarText.GetComponent<TextMeshProUGUI>(), mStarImage, startPos, mCurrentLevelStarCount, mCurrentLevelStarRewardTimes, mCurrentLevelStarRewardTimes);
 
         // One star sound per two multiplier steps, with at least one. x5 gives 2 sounds and x1
         // gives 1.

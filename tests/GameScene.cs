@@ -39,6 +39,30 @@ public static class GameScene
         Engine.RunFrame();
     }
 
+    /// <summary>Runs a player command, as typed at the host.</summary>
+    public static void Do(string command)
+    {
+        Player.Execute(command, System.IO.TextWriter.Null);
+    }
+
+    /// <summary>The path of the only object on screen that shows this text.</summary>
+    public static string PathOf(string text)
+    {
+        string line = Player.Show().Split('\n').Single(l => l.EndsWith(" \"" + text + "\"") || l.EndsWith(" \"" + text + "\" *"));
+        return line.Substring(0, line.IndexOf(" \""));
+    }
+
+    /// <summary>Drags across the objects that show these characters, one after the other.</summary>
+    public static void Trace(string characters)
+    {
+        Do("drag " + string.Join(" ", characters.Select(c => PathOf(c.ToString()))));
+    }
+
+    public static bool Shows(string text)
+    {
+        return Player.Show().Contains("\"" + text + "\"");
+    }
+
     public static string Text(string path)
     {
         string line = Player.Show().Split('\n').Single(l => l.StartsWith(path + " \"") || l.Contains("/" + path + " \""));

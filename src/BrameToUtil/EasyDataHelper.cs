@@ -9,7 +9,7 @@ namespace BrameToUtil
     /// Local storage: values are kept by key as JSON, and SaveAllToFile writes them all to one file
     /// under Application.persistentDataPath, which the next start reads back.
     /// </summary>
-    public class EasyDataHelper
+    public class EasyDataHelper : Singleton<EasyDataHelper>
     {
         private const string SAVE_FILE = "EasyData.json";
 
