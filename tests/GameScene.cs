@@ -45,17 +45,32 @@ public static class GameScene
         Player.Execute(command, System.IO.TextWriter.Null);
     }
 
-    /// <summary>The path of the only object on screen that shows this text.</summary>
-    public static string PathOf(string text)
+    /// <summary>The path of the only object on screen, below the given part, that shows this text.</summary>
+    public static string PathOf(string text, string under = "")
     {
-        string line = Player.Show().Split('\n').Single(l => l.EndsWith(" \"" + text + "\"") || l.EndsWith(" \"" + text + "\" *"));
+        string line = Player.Show().Split('\n').Single(l => l.Contains(under) && (l.EndsWith(" \"" + text + "\"") || l.EndsWith(" \"" + text + "\" *")));
         return line.Substring(0, line.IndexOf(" \""));
     }
 
     /// <summary>Drags across the objects that show these characters, one after the other.</summary>
     public static void Trace(string characters)
     {
-        Do("drag " + string.Join(" ", characters.Select(c => PathOf(c.ToString()))));
+        Do("drag " + string.Join(" ", characters.Select(c => PathOf(c.ToString(), "/Tiles/"))));
+    }
+
+    public static bool MusicPlaying()
+    {
+        foreach (GameObject root in Engine.Roots)
+        {
+            foreach (AudioSource source in root.GetComponents<AudioSource>())
+            {
+                if (source && source.isPlaying && source.clip.name == "background_music")
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
     }
 
     public static bool Shows(string text)

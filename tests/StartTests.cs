@@ -9,5 +9,6 @@ public class StartTests
 
         Assert.Equal("25/25", GameScene.Text("EnergyText"));
         Assert.Equal("0", GameScene.Text("CoinText"));
+        Assert.True(GameScene.MusicPlaying());
     }
 }

@@ -116,7 +116,8 @@ namespace UnityEngine
                 if (c is Behaviour b && !b.enabled) continue;
                 bool handles = c switch
                 {
-                    Button button => kind == EventTriggerType.PointerClick && button.interactable,
+                    // A button takes the press and the release as well as the click, as Unity's Selectable does.
+                    Button button => (kind == EventTriggerType.PointerClick || kind == EventTriggerType.PointerDown || kind == EventTriggerType.PointerUp) && button.interactable,
                     EventTrigger trigger => trigger.Handles(kind),
                     ClickEventListener listener => sHandlers.TryGetValue(kind, out var i) && i.IsInstanceOfType(listener) && listener.Handles(i),
                     _ => sHandlers.TryGetValue(kind, out var t) && t.IsInstanceOfType(c),
@@ -142,7 +143,7 @@ namespace UnityEngine
                 {
                     switch (c)
                     {
-                        case Button button: button.onClick.Invoke(); break;
+                        case Button button: if (kind == EventTriggerType.PointerClick) button.onClick.Invoke(); break;
                         case EventTrigger trigger: trigger.Raise(kind, data); break;
                         case IPointerDownHandler h when kind == EventTriggerType.PointerDown: h.OnPointerDown(data); break;
                         case IPointerUpHandler h when kind == EventTriggerType.PointerUp: h.OnPointerUp(data); break;
