@@ -75,7 +75,8 @@ public class LevelBtn : MonoBehaviour
         }
 
         // The unlock check runs again at click time, so a tap on a locked cell plays the sound and
-        // does nothing else.
+        // does nothing else. A reused cell drops the listener of its last level first.
+        mLevelBtn.onClick.RemoveAllListeners();
         mLevelBtn.onClick.AddListener(() => {
             Singleton<SoundController>.Instance.PlayButtonClick();
             
