@@ -1,0 +1,52 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class FillGameTests
+{
+    static void Tap(string character)
+    {
+        GameScene.Do("click " + GameScene.PathOf(character, "AvailableTile/"));
+        GameScene.Do("wait 0.5");
+    }
+
+    [Fact]
+    public void FillingEveryBlankFinishesTheLevel()
+    {
+        GameScene.Start();
+        GameScene.Do("click FillGameButton");
+        GameScene.Do("wait 2");
+        Assert.Equal("第1关", GameScene.Text("TopWidgets/LevelText"));
+
+        Tap("一");
+        Assert.Equal("意", GameScene.Text("FillGameTile(Clone)#4/TileImage/MatchText"));
+
+        GameScene.Do("click HintButton");
+        GameScene.Do("wait 0.5");
+        Assert.Equal("4", GameScene.Text("HintButton/CountText"));
+        Tap("事");
+        GameScene.Do("wait 4");
+
+        Assert.Equal("第1关", GameScene.Text("FinishLevelView/Bg/Content/LevelText"));
+        GameScene.Do("click NextLevelButton");
+        GameScene.Do("wait 2");
+        Assert.Equal("第2关", GameScene.Text("TopWidgets/LevelText"));
+        Assert.True(GameScene.Shows("三"));
+    }
+
+    [Fact]
+    public void AWrongCharacterTurnsTheFrameRedAndLeavesTheLevelOpen()
+    {
+        GameScene.Start();
+        GameScene.Do("click FillGameButton");
+        GameScene.Do("wait 2");
+
+        // The frame starts on the blank of 一心一意.
+        Tap("想");
+
+        Image frame = Player.Find("Tiles/Frame(Clone)/FrameImage").GetComponent<Image>();
+        Assert.Equal("frame_red", frame.sprite.name);
+        Assert.DoesNotContain("MatchText", Player.Show());
+        Assert.Equal("第1关", GameScene.Text("TopWidgets/LevelText"));
+    }
+}
