@@ -1345,10 +1345,11 @@ public class CombinationGameViewController : Singleton<CombinationGameViewContro
 
     public void StartCurLevel()
     {
-        // Replays the loaded layout without reloading JSON. StartLevel sets a new level number but
-        // keeps the previous level's idioms and positions.
+        // The current level is read again, so a Refresh's layout for the remaining idioms and the
+        // previous level of StartLevel are not replayed.
         CleanAllTiles();
         CleanMatchObj();
+        LoadDataFromJson(GetCurLevel());
         SetAllList();
         BuildMatchObjs();
         BuildTiles();
