@@ -9,6 +9,7 @@ public class IdiomLabel : MonoBehaviour
 
     public void Init(string idiom) {
         mIdiomText.text = idiom;
+        SuperScrollView.ClickEventListener.Get(gameObject).SetClickEventHandler(ShowIdiomBookView);
     }
 
     private void ShowIdiomBookView(GameObject obj) {

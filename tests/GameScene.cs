@@ -58,6 +58,16 @@ public static class GameScene
         Do("drag " + string.Join(" ", characters.Select(c => PathOf(c.ToString(), "/Tiles/"))));
     }
 
+    /// <summary>From the home screen to the finish view of the main game's Level_1.</summary>
+    public static void PlayMainLevel1()
+    {
+        Do("click StartGameButton");
+        Trace("画龙点睛");
+        Trace("守株待兔");
+        Trace("对牛弹琴");
+        Do("wait 5");
+    }
+
     public static bool MusicPlaying()
     {
         foreach (GameObject root in Engine.Roots)

@@ -5,11 +5,7 @@ public class PauseTests
 {
     static void FinishLevel1()
     {
-        GameScene.Do("click StartGameButton");
-        GameScene.Trace("画龙点睛");
-        GameScene.Trace("守株待兔");
-        GameScene.Trace("对牛弹琴");
-        GameScene.Do("wait 5");
+        GameScene.PlayMainLevel1();
         GameScene.Do("click NextLevelButton");
     }
 

@@ -7,8 +7,7 @@ using BrameToUtil;
 namespace BrameTo
 {
     /// <summary>
-    /// Only the close step is implemented here. Each page that offers a settings jump handles it
-    /// itself.
+    /// Shows and closes the network view. Each page that offers a settings jump handles it itself.
     /// </summary>
     public class NetworkController : MonoSingleton<NetworkController>
     {
@@ -22,6 +21,7 @@ namespace BrameTo
         //显示网络不可用弹窗
         public void ShowNetworkDisabledView(string msg)
         { 
+             BrameToUtil.ViewController.ShowPopUpView(ViewName.NETWORK_VIEW);
         }
 
         //隐藏网络不可用弹窗
