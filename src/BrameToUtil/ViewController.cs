@@ -11,7 +11,7 @@ namespace BrameToUtil
         private const int NORMAL_LAYER = 10;
         private const int POPUP_LAYER = 20;
 
-        private static Dictionary<string, List<GameObject>> mOpenViews = new Dictionary<string, List<GameObject>>();
+        private static Dictionary<string, GameObject> mOpenViews = new Dictionary<string, GameObject>();
 
         public static void InitController()
         {
@@ -30,18 +30,20 @@ namespace BrameToUtil
             return ShowView(path, POPUP_LAYER);
         }
 
+        /// <summary>
+        /// A view already open is brought to the top of its layer rather than opened twice.
+        /// </summary>
         private static GameObject ShowView(string path, int layer)
         {
-            GameObject prefab = Resources.Load<GameObject>("Prefabs/View/" + path);
-            GameObject view = Object.Instantiate(prefab, WindowManager.GetWindow(layer).transform);
-            view.name = prefab.name;
+            if (!mOpenViews.TryGetValue(path, out GameObject view))
+            {
+                GameObject prefab = Resources.Load<GameObject>("Prefabs/View/" + path);
+                view = Object.Instantiate(prefab, WindowManager.GetWindow(layer).transform);
+                view.name = prefab.name;
+                mOpenViews[path] = view;
+            }
             // The last opened view lies on top of its layer.
             view.transform.SetAsLastSibling();
-            if (!mOpenViews.ContainsKey(path))
-            {
-                mOpenViews[path] = new List<GameObject>();
-            }
-            mOpenViews[path].Add(view);
             return view;
         }
 
@@ -51,15 +53,12 @@ namespace BrameToUtil
         /// </summary>
         public static void CloseView(string path, System.Action onClosed = null)
         {
-            if (!mOpenViews.TryGetValue(path, out List<GameObject> views))
+            if (!mOpenViews.TryGetValue(path, out GameObject view))
             {
                 return;
             }
             mOpenViews.Remove(path);
-            foreach (GameObject view in views)
-            {
-                Object.Destroy(view);
-            }
+            Object.Destroy(view);
             onClosed?.Invoke();
         }
     }
