@@ -199,7 +199,6 @@ namespace DG.Tweening
         /// <summary>Shakes the scale around its value and puts it back at the end.</summary>
         public static Tweener DOShakeScale(this Transform tr, float duration, float strength, int vibrato = 10, float randomness = 90, bool fadeOut = true)
         {
-            Vector3 origin = Vector3.one;
             var tween = DOTween.To<Vector3, Vector3, VectorOptions>(tr, () => tr.localScale, v => tr.localScale = v, Vector3.one, duration,
                 (a, b, t) => t >= 1 ? a : a * (1 + strength * (float)Math.Sin(t * Math.PI * 2 * Math.Max(vibrato, 1)) * (fadeOut ? 1 - t : 1)));
             return tween;

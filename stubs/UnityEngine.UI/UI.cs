@@ -17,7 +17,6 @@ namespace UnityEngine.Events
         [NonSerialized] protected List<Delegate> mListeners = new List<Delegate>();
 
         internal void AddPersistent(PersistentCall call) => mPersistentCalls.Add(call);
-        public int PersistentAndRuntimeCount => mPersistentCalls.Count + mListeners.Count;
         public void RemoveAllListeners() => mListeners.Clear();
 
         protected void InvokeAll(object arg)
@@ -35,7 +34,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => mListeners.Add(call);
-        public void RemoveListener(UnityAction call) => mListeners.Remove(call);
         public void Invoke() => InvokeAll(null);
     }
 
@@ -43,7 +41,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => mListeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => mListeners.Remove(call);
         public void Invoke(T0 arg) => InvokeAll(arg);
     }
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
         static readonly List<Action> sLater = new List<Action>();
         static readonly Dictionary<(Type, string), MethodInfo> sMessages = new Dictionary<(Type, string), MethodInfo>();
         internal static double sTime;
-        public static int FrameCount { get; private set; }
 
         /// <summary>Empties the scene and the clock: a new scene for each start or test.</summary>
         public static void Reset()
@@ -34,7 +33,7 @@ namespace UnityEngine
             }
             sRoots.Clear(); sBehaviours.Clear(); sAwoken.Clear(); sStarted.Clear(); sEnabledCalled.Clear();
             sCoroutines.Clear(); sPendingDestroy.Clear(); sLater.Clear();
-            sTime = 0; FrameCount = 0;
+            sTime = 0;
             DG.Tweening.DOTween.KillAll();
             Camera.main = null;
             Input.mousePosition = Vector3.zero;
@@ -223,7 +222,6 @@ namespace UnityEngine
         /// <summary>One frame: Start, Update, coroutines, tweens, then the destruction of the frame.</summary>
         public static void RunFrame()
         {
-            FrameCount++;
             sTime += FrameTime;
             var later = sLater.ToList();
             sLater.Clear();

@@ -62,8 +62,6 @@ namespace UnityEngine
     {
         // Kept as Euler angles: nothing here renders or rotates points.
         public Vector3 eulerAngles;
-        public static Quaternion identity => new Quaternion();
-        public static Quaternion Euler(Vector3 e) => new Quaternion { eulerAngles = e };
     }
 
     public struct Color
@@ -72,7 +70,6 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white => new Color(1, 1, 1);
         public static Color red => new Color(1, 0, 0);
-        public static Color green => new Color(0, 1, 0);
         public static Color LerpUnclamped(Color x, Color y, float t) =>
             new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
         public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
@@ -92,11 +89,6 @@ namespace UnityEngine
     {
         public static float Abs(float f) => Math.Abs(f);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static int RoundToInt(float f) => (int)Math.Round(f);
-        public static float Clamp01(float f) => f < 0 ? 0 : f > 1 ? 1 : f;
-        public static float Min(float a, float b) => Math.Min(a, b);
-        public static float Max(float a, float b) => Math.Max(a, b);
     }
 
     public static class Random
@@ -104,7 +96,5 @@ namespace UnityEngine
         static System.Random sRandom = new System.Random();
         /// <summary>a..b-1, and a when a == b, as in Unity.</summary>
         public static int Range(int a, int b) => a >= b ? a : sRandom.Next(a, b);
-        public static float Range(float a, float b) => a + (float)sRandom.NextDouble() * (b - a);
-        public static float value => (float)sRandom.NextDouble();
     }
 }

@@ -12,8 +12,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Engine.FrameTime;
-        public static float unscaledDeltaTime => Engine.FrameTime;
-        public static float time => (float)Engine.sTime;
     }
 
     public static class Screen
@@ -67,8 +65,6 @@ namespace UnityEngine
     {
         public static Action<string> Logger = s => Console.Error.WriteLine(s);
         public static void Log(object message) => Logger("[log] " + message);
-        public static void LogWarning(object message) => Logger("[warning] " + message);
-        public static void LogError(object message) => Logger("[error] " + message);
         public static void LogException(Exception e) => Logger("[exception] " + e);
     }
 

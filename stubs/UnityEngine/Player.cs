@@ -161,7 +161,7 @@ namespace UnityEngine
         {
             var world = go.transform.position;
             Input.mousePosition = Camera.main ? Camera.main.WorldToScreenPoint(world) : world;
-            return new PointerEventData { position = Input.mousePosition, pointerEnter = go };
+            return new PointerEventData();
         }
 
         public static void Click(string path)
@@ -170,7 +170,6 @@ namespace UnityEngine
             var data = MoveTo(go);
             Send(Target(go, EventTriggerType.PointerEnter), EventTriggerType.PointerEnter, data);
             var down = Target(go, EventTriggerType.PointerDown);
-            data.pointerPress = down;
             Send(down, EventTriggerType.PointerDown, data);
             Send(down != null && Handlers(down, EventTriggerType.PointerUp).Any() ? down : Target(go, EventTriggerType.PointerUp), EventTriggerType.PointerUp, data);
             Send(Target(go, EventTriggerType.PointerClick), EventTriggerType.PointerClick, data);
@@ -185,15 +184,13 @@ namespace UnityEngine
             var data = MoveTo(first);
             Send(Target(first, EventTriggerType.PointerEnter), EventTriggerType.PointerEnter, data);
             var down = Target(first, EventTriggerType.PointerDown);
-            data.pointerPress = down;
             Send(down, EventTriggerType.PointerDown, data);
             var prev = first;
             foreach (var go in objects.Skip(1))
             {
                 Engine.RunFrame();
                 data = MoveTo(go);
-                data.pointerPress = down;
-                var exit = Target(prev, EventTriggerType.PointerExit);
+                    var exit = Target(prev, EventTriggerType.PointerExit);
                 var enter = Target(go, EventTriggerType.PointerEnter);
                 if (exit != enter) Send(exit, EventTriggerType.PointerExit, data);
                 if (exit != enter || enter == null) Send(enter, EventTriggerType.PointerEnter, data);

@@ -18,7 +18,7 @@ namespace UnityEngine
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static Dictionary<string, Type> sTypes;
 
-        public static Type FindType(string name)
+        internal static Type FindType(string name)
         {
             if (sTypes == null)
             {
