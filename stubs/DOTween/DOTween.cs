@@ -21,7 +21,7 @@ namespace DG.Tweening
         internal float mDuration, mDelay, mElapsed;
         internal int mLoops = 1, mLoopsDone;
         internal LoopType mLoopType;
-        internal bool mKilled, mStarted, mNested;
+        internal bool mKilled, mStarted;
         internal Action mOnComplete, mOnStart;
 
         public void Play() { }
@@ -88,7 +88,6 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t)
         {
-            t.mNested = true;
             DOTween.sTweens.Remove(t);
             mItems.Add((mDuration, t));
             mDuration += t.mDelay + t.mDuration * Math.Max(t.mLoops, 1);
