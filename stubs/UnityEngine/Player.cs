@@ -192,8 +192,11 @@ namespace UnityEngine
                 data = MoveTo(go);
                     var exit = Target(prev, EventTriggerType.PointerExit);
                 var enter = Target(go, EventTriggerType.PointerEnter);
-                if (exit != enter) Send(exit, EventTriggerType.PointerExit, data);
-                if (exit != enter || enter == null) Send(enter, EventTriggerType.PointerEnter, data);
+                if (exit != enter)
+                {
+                    Send(exit, EventTriggerType.PointerExit, data);
+                    Send(enter, EventTriggerType.PointerEnter, data);
+                }
                 var dragTarget = down != null && Handlers(down, EventTriggerType.Drag).Any() ? down : Target(first, EventTriggerType.Drag);
                 Send(dragTarget, EventTriggerType.Drag, data);
                 prev = go;
