@@ -6,8 +6,7 @@ public class FillGameTests
 {
     static void Tap(string character)
     {
-        GameScene.Do("click " + GameScene.PathOf(character, "AvailableTile/"));
-        GameScene.Do("wait 0.5");
+        GameScene.Tap(character, "AvailableTile/");
     }
 
     [Fact]

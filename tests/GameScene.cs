@@ -52,6 +52,13 @@ public static class GameScene
         return line.Substring(0, line.IndexOf(" \""));
     }
 
+    /// <summary>Taps the object below the given part that shows this character, and lets it land.</summary>
+    public static void Tap(string character, string under)
+    {
+        Do("click " + PathOf(character, under));
+        Do("wait 0.5");
+    }
+
     /// <summary>Drags across the objects that show these characters, one after the other.</summary>
     public static void Trace(string characters)
     {

@@ -6,8 +6,7 @@ public class PoetryGameTests
 {
     static void Tap(string character)
     {
-        GameScene.Do("click " + GameScene.PathOf(character, "CharacterBg/"));
-        GameScene.Do("wait 0.5");
+        GameScene.Tap(character, "CharacterBg/");
     }
 
     static readonly string Green = new Color(59 / 255f, 142 / 255f, 19 / 255f).ToString();
@@ -67,8 +66,7 @@ public class PoetryGameTests
 
         foreach (char c in "头望前明光")
         {
-            GameScene.Do("click " + GameScene.PathOf(c.ToString(), "AvailableTile/"));
-            GameScene.Do("wait 0.5");
+            GameScene.Tap(c.ToString(), "AvailableTile/");
         }
         GameScene.Do("wait 2");
         Assert.Equal("第10关", GameScene.Text("FinishLevelView/Bg/Content/LevelText"));

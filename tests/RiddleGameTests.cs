@@ -6,8 +6,7 @@ public class RiddleGameTests
 {
     static void Tap(string character)
     {
-        GameScene.Do("click " + GameScene.PathOf(character, "ForeBg/"));
-        GameScene.Do("wait 0.5");
+        GameScene.Tap(character, "ForeBg/");
     }
 
     [Fact]
