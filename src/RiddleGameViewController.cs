@@ -408,7 +408,7 @@ public class RiddleGameViewController : Singleton<RiddleGameViewController>
         {
             foreach (var item in AllTiles)
             {
-                if (item.linkedAvaInfo != null && item.trans != null)
+                if (item.linkedAvaInfo != null && item.linkedAvaInfo.trans != null)
                 {
                     item.linkedAvaInfo.trans.GetComponent<RiddleAvaTile>().ColorChange();
                 }

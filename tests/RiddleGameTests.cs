@@ -57,4 +57,28 @@ public class RiddleGameTests
         Tap("八");
         Assert.Equal(Vector3.zero, Player.Find(placed).transform.parent.localPosition);
     }
+
+    [Fact]
+    public void ACharacterPlacedWhileAnotherSlidesHomeThrowsNothing()
+    {
+        GameScene.Start();
+        GameScene.Do("click RiddleGameButton");
+        var log = new System.Collections.Generic.List<string>();
+        Debug.Logger = log.Add;
+
+        Tap("七");
+        Tap("上");
+        Tap("八");
+        // 八 is taken back and 三 placed before 八's slide home ends.
+        GameScene.Do("click " + GameScene.PathOf("八", "ForeBg/"));
+        Tap("三");
+        Tap("三");
+        Tap("八");
+        Tap("下");
+        GameScene.Do("wait 2");
+
+        Debug.Logger = System.Console.Error.WriteLine;
+        Assert.DoesNotContain(log, line => line.StartsWith("[exception]"));
+        Assert.Equal("第1关", GameScene.Text("FinishLevelView/Bg/Content/LevelText"));
+    }
 }
