@@ -428,8 +428,8 @@ public class PoetryGameViewController : Singleton<PoetryGameViewController>
     }
 
     /// <summary>
-    /// Moves to the first unlinked blank after the selected one, jumping to index 0 when the
-    /// selection is last. It stops if it reaches the selected tile again.
+    /// Moves to the first unlinked blank after the selected one, going on from index 0 past the
+    /// end of the list. It stops if it reaches the selected tile again.
     /// </summary>
     public void FrameMoveToNextFillTile() 
     {
@@ -442,7 +442,7 @@ public class PoetryGameViewController : Singleton<PoetryGameViewController>
             index = 0;
         }
 
-        for (int i = index; i < FillTiles.Count; i++)
+        for (int i = index; i <= FillTiles.Count; i++)
         {
             if (i >= FillTiles.Count)
             {
@@ -499,28 +499,20 @@ public class PoetryGameViewController : Singleton<PoetryGameViewController>
     }
 
     /// <summary>
-    /// Only the last fully linked row that still has blanks is checked, because temp is overwritten
-    /// in the loop. Returns true when no row is complete yet.
+    /// Checks every fully linked row that still has blanks. Returns false when one of them is
+    /// wrong, true otherwise, also when no row is complete yet.
     /// </summary>
     public bool CheckPoetrySentenceMatch() 
     {
-        var temp = new List<PoetryTileInfo>();
-        bool canCheck = false;
+        bool isAllMatch = true;
 
-        foreach (var Tiles in PoetrySentenceTiles)
+        foreach (var temp in PoetrySentenceTiles)
         {
-            if (Tiles.Find(c=>c.isFillArea) != null) 
+            if (temp.Find(c => c.isFillArea) == null || temp.Find(c => (c.isFillArea && (c.linkedAvailableTile == null || c.linkedAvailableTile.trans == null))) != null)
             {
-                if (Tiles.Find(c => (c.isFillArea && (c.linkedAvailableTile == null || c.linkedAvailableTile.trans == null)) ) == null) 
-                {
-                    temp = Tiles;
-                    canCheck = true;
-                }
+                continue;
             }
-        }
 
-        if (canCheck)
-        {
             bool isMatch = true;
 
             foreach (var ttile in temp)
@@ -558,7 +550,6 @@ public class PoetryGameViewController : Singleton<PoetryGameViewController>
                 RefreshStarRewardTimes();
 
                 FinishLevel();
-                return true;
             }
             else
             {
@@ -577,11 +568,11 @@ public class PoetryGameViewController : Singleton<PoetryGameViewController>
                 // A wrong line drops the multiplier back to 1 and resets the countdown.
                 ResetAfterNotMatch();
 
-                return false;
+                isAllMatch = false;
             }
         }
 
-        return true;
+        return isAllMatch;
     }
 
     public void TileToSelectedColor()

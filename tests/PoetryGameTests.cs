@@ -56,6 +56,29 @@ public class PoetryGameTests
     }
 
     [Fact]
+    public void ARightLineIsGradedBelowAWrongOneAndTheFrameWraps()
+    {
+        GameScene.Start();
+        GameScene.Do("click PoetryGameButton");
+        GameScene.Do("click Tiles/PoetryTile(Clone)#13");
+        Tap("望");
+        Tap("乡");
+        GameScene.Do("click Tiles/PoetryTile(Clone)#10");
+        Tap("雪");
+
+        // The only empty blanks, 明 and 月, lie before the selected one.
+        Tap("明");
+        Tap("月");
+        GameScene.Do("wait 1");
+        Assert.Equal(Green, ColorOf("Tiles/PoetryTile(Clone)#3/characterText"));
+
+        Tap("雪");
+        Tap("霜");
+        GameScene.Do("wait 2");
+        Assert.Equal("第1关", GameScene.Text("FinishLevelView/Bg/Content/LevelText"));
+    }
+
+    [Fact]
     public void EveryTenthPoemIsPlayedInTheFillView()
     {
         GameScene.Start();
