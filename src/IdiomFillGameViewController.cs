@@ -1518,6 +1518,7 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
             if (possibleTiles.First().trans.GetComponent<AvailableTileObj>().IsMoved())
             {
                 possibleTiles.First().trans.GetComponent<AvailableTileObj>().TileMoveToOrigin();
+                DisconnectSelectedTileWithAvailableTile(possibleTiles.First().trans);
                 MonoSingleton<GameManager>.Instance.StartCoroutine(CoroutineUtils.DelayAction(0.2f, () =>
                 {
                     possibleTiles.First().trans.GetComponent<AvailableTileObj>().OnTileClick();
@@ -1541,6 +1542,7 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
                     continue;
                 }
                 info.trans.GetComponent<AvailableTileObj>().TileMoveToOrigin();
+                DisconnectSelectedTileWithAvailableTile(info.trans);
                 MonoSingleton<GameManager>.Instance.StartCoroutine(CoroutineUtils.DelayAction(0.2f, () =>
                 {
                     info.trans.GetComponent<AvailableTileObj>().OnTileClick();
@@ -1558,8 +1560,7 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
     /// <returns></returns>
     public bool IsHintBtnCountEnough()
     {
-        // Only the fill-game hint count is checked, even in poetry mode.
-        return UserDataController.Instance.BackpackData.UserFillGameBtnTools.HintBtnCount > 0;
+        return GetHintBtnCount() > 0;
     }
 
     /// <summary>
@@ -1625,7 +1626,7 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
             hintText.text = "免费";
             return;
         }
-        if (Singleton<PoetryGameViewController>.Instance.IsHintBtnEmpty())
+        if (!isFillGame && Singleton<PoetryGameViewController>.Instance.IsHintBtnEmpty())
         {
             hintText.text = "免费";
         }

@@ -34,7 +34,7 @@ public class FillGameTests
     }
 
     [Fact]
-    public void AWrongCharacterTurnsTheFrameRedAndLeavesTheLevelOpen()
+    public void AWrongCharacterTurnsTheFrameRedUntilAHintTakesItBack()
     {
         GameScene.Start();
         GameScene.Do("click FillGameButton");
@@ -47,5 +47,15 @@ public class FillGameTests
         Assert.Equal("frame_red", frame.sprite.name);
         Assert.DoesNotContain("MatchText", Player.Show());
         Assert.Equal("第1关", GameScene.Text("TopWidgets/LevelText"));
+
+        // A hint on the blank of 想 takes 想 from the blank of 一, which can then take 一.
+        GameScene.Do("click FillGameTile(Clone)#5");
+        GameScene.Do("click HintButton");
+        GameScene.Do("wait 0.5");
+        Tap("事");
+        GameScene.Do("click FillGameTile(Clone)#3");
+        Tap("一");
+        GameScene.Do("wait 4");
+        Assert.Equal("第1关", GameScene.Text("FinishLevelView/Bg/Content/LevelText"));
     }
 }

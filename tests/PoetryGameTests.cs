@@ -83,9 +83,15 @@ public class PoetryGameTests
     {
         GameScene.Start();
         UserDataController.Instance.LevelData.PoetryGameCurrentLevel = 10;
+        UserDataController.Instance.BackpackData.UserPoetryGameBtnTools.HintBtnCount = 0;
         GameScene.Do("click PoetryGameButton");
         GameScene.Do("wait 2");
         Assert.Equal("第10关", GameScene.Text("IdiomFillGameView/Content/TopWidgets/LevelText"));
+
+        // With no poetry hints left, Hint offers the tool popup and places nothing.
+        GameScene.Do("click HintButton");
+        Assert.Equal("免费", GameScene.Text("HintButton/CountText"));
+        GameScene.Do("click VideoGetBtnToolView/Bg/CloseButton");
 
         foreach (char c in "头望前明光")
         {
