@@ -40,6 +40,9 @@ public class ToolTests
         UserDataController.Instance.BackpackData.UserGameBtnTools.HintBtnCount = 0;
         GameScene.Do("click StartGameButton");
         GameScene.Do("wait 1");
+        // Find with no decoys left: its toast is still up when the next one shows.
+        GameScene.Do("click FindButton");
+        GameScene.Do("click FindButton");
 
         GameScene.Do("click HintButton");
         Assert.Equal("显示成语的首尾字", GameScene.Text("ToolText"));

@@ -31,10 +31,15 @@ namespace BrameToUtil
         }
 
         /// <summary>
-        /// A view already open is brought to the top of its layer rather than opened twice.
+        /// A popup already open is opened afresh, so that it shows what was set for it; any other
+        /// view already open is brought to the top of its layer rather than opened twice.
         /// </summary>
         private static GameObject ShowView(string path, int layer)
         {
+            if (layer == POPUP_LAYER)
+            {
+                CloseView(path);
+            }
             if (!mOpenViews.TryGetValue(path, out GameObject view))
             {
                 GameObject prefab = Resources.Load<GameObject>("Prefabs/View/" + path);
