@@ -808,6 +808,13 @@ public class GameViewController : Singleton<GameViewController>
         LevelController.Instance.LoadGameData(currentLevel);
         LevelController.Instance.CleanCurLevelTiles();
         LevelController.Instance.BuildIdiomTiles(mTilesParent);
+
+        // The seek, hint and shown-animation lists are per level, and the clue items on screen are
+        // rebuilt from them.
+        ClearSeekList();
+        ClearHintList();
+        ClearShownAniList();
+        mTilesParent.parent.parent.parent.GetComponent<GameView>().RefreshTranslationScrollView();
     }
 
     public void RefreshTopTiles()

@@ -39,11 +39,19 @@ public class PauseTests
         GameScene.Do("click StartGameButton");
         GameScene.Trace("画龙点睛");
         Assert.False(GameScene.Shows("画"));
+        GameScene.Do("wait 3");
+        Assert.True(GameScene.Shows("画龙点睛"));
+        GameScene.Do("click HintButton");
+        Assert.Equal("4", GameScene.Text("HintButton/CountText"));
 
         GameScene.Do("click PauseButton");
         GameScene.Do("click RestartButton");
         Assert.True(GameScene.Shows("画"));
         Assert.Equal("0", GameScene.Text("StarText"));
+        GameScene.Do("wait 0.5");
+        Assert.False(GameScene.Shows("画龙点睛"));
+        GameScene.Do("click HintButton");
+        Assert.Equal("3", GameScene.Text("HintButton/CountText"));
 
         GameScene.Do("click PauseButton");
         GameScene.Do("click HomeButton");
