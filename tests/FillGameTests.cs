@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -57,5 +58,26 @@ public class FillGameTests
         Tap("一");
         GameScene.Do("wait 4");
         Assert.Equal("第1关", GameScene.Text("FinishLevelView/Bg/Content/LevelText"));
+    }
+
+    [Fact]
+    public void AHintTakesADuplicateCharacterBackFromAWrongBlank()
+    {
+        GameScene.Start();
+        UserDataController.Instance.LevelData.FillGameCurrentLevel = 3;
+        GameScene.Do("click FillGameButton");
+        GameScene.Do("wait 2");
+
+        // Level_3 has two blanks of 天; the first 天 goes on the blank of 二, where the frame starts.
+        string firstSky = Player.Show().Split('\n').First(l => l.Contains("AvailableTile/CharacterText \"天\""));
+        GameScene.Do("click " + firstSky.Substring(0, firstSky.IndexOf(' ')));
+        GameScene.Do("wait 0.5");
+        GameScene.Do("click FillGameTile(Clone)#6");
+        GameScene.Do("click HintButton");
+        GameScene.Do("wait 0.5");
+
+        GameScene.Do("click FillGameTile(Clone)#3");
+        Tap("二");
+        Assert.Equal("二", GameScene.Text("FillGameTile(Clone)#3/TileImage/MatchText"));
     }
 }
