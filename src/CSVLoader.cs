@@ -33,9 +33,9 @@ public class CSVLoader
     private CSVTable LoadCSVFromContent(string csvContent)
     {
         CSVTable table = new CSVTable();
-        // Line endings become single \r characters, and blank lines are dropped, so both CRLF and
-        // CR text give one entry per row.
-        List<string> lines = new List<string>(csvContent.Replace(Environment.NewLine, "\r").Trim('\r').Replace("\r\r", "\r").Split('\r'));
+        // Line endings become single \r characters, and blank lines are dropped, so CRLF, LF and
+        // CR text all give one entry per row.
+        List<string> lines = new List<string>(csvContent.Replace("\r\n", "\r").Replace('\n', '\r').Trim('\r').Replace("\r\r", "\r").Split('\r'));
         string[] headers = lines[0].Split(',');
         for (int i = 0; i < headers.Length; i++)
         {

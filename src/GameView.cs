@@ -492,7 +492,9 @@ public class GameView : MonoBehaviour
     }
     private void ShowTileAni(Image image) {
         Transform trans = image.transform;
-        // This is guarded on activeSelf so an already visible tile does not replay its pop-in.
+        // A hide still shrinking the tile is completed first, so it cannot deactivate the tile
+        // after this show. The guard on activeSelf keeps a visible tile from replaying its pop-in.
+        trans.DOKill(true);
         if (!trans.gameObject.activeSelf) {
             trans.gameObject.SetActive(true);
             trans.localScale = Vector3.zero;

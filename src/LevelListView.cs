@@ -62,8 +62,7 @@ public class LevelListView : MonoBehaviour
         }
         else if (LevelListViewController.gameType == GameType.FillGame)
         {
-            // Fill mode takes its level count from the poetry controller.
-            allLevel = Singleton<PoetryGameViewController>.Instance.MaxLevelIndex;
+            allLevel = Singleton<IdiomFillGameViewController>.Instance.MaxLevelCount;
             maxUnlockLevel = Singleton<UserDataController>.Instance.LevelData.FillGameMaxUnlockLevel - 15;
         }
         else if (LevelListViewController.gameType == GameType.PoetryGame)

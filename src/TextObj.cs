@@ -40,5 +40,6 @@ public class TextObj : MonoBehaviour
     /// </summary>
     void OnDestroy() {
         transform.DOKill(false);
+        gameObject.GetComponent<TextMeshProUGUI>().DOKill(false);
     }
 }

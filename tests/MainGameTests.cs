@@ -6,6 +6,8 @@ public class MainGameTests
     public void TracingEveryIdiomFinishesTheLevelAndNextOpensTheNext()
     {
         GameScene.Start();
+        // A player who has reached the last level plays level 1 again.
+        UserDataController.Instance.LevelData.UserMaxLevel = 200;
         GameScene.Do("click StartGameButton");
         Assert.Equal("第1关", GameScene.Text("TopWidgets/LevelText"));
 
@@ -20,6 +22,7 @@ public class MainGameTests
         GameScene.Do("wait 5");
         Assert.Equal("第1关", GameScene.Text("FinishLevelView/Bg/Content/LevelText"));
         Assert.Equal("对牛弹琴", GameScene.Text("Idiom#3/IdiomText"));
+        Assert.Equal(new[] { 1 }, UserDataController.Instance.LevelData.Level_Star.Keys);
 
         GameScene.Do("click NextLevelButton");
         Assert.Equal("第2关", GameScene.Text("TopWidgets/LevelText"));

@@ -17,7 +17,10 @@ public class ToolTests
         GameScene.Start();
         GameScene.Do("click StartGameButton");
 
+        // A wrong trace hides the stack tiles; the hint shows them again while they still shrink.
+        GameScene.Trace("画龙");
         GameScene.Do("click HintButton");
+        GameScene.Do("wait 0.5");
         Assert.Equal("画", GameScene.Text("Tile1/characterText"));
         Assert.Equal("睛", GameScene.Text("Tile4/characterText"));
         Assert.Equal("4", GameScene.Text("HintButton/CountText"));
@@ -94,5 +97,25 @@ public class ToolTests
         Assert.True(closed);
         Assert.True(GameScene.MusicPlaying());
         Assert.True(daily.UserLastAdsShowTime >= now);
+
+        // An interstitial that fails to show, and a video closed before its end, still end the
+        // ad: the close callback runs and the music comes back, but no reward is given.
+        GameScene.Do("wait 0.1");
+        closed = false;
+        AdsController.Instance.ShowInterstitial(() => closed = true);
+        Listener<ToponInterstitialAd>("mToponInterstitialAd").onInterstitialAdFailedToShow("");
+        Assert.True(closed);
+        Assert.True(GameScene.MusicPlaying());
+        bool rewarded = false;
+        AdsController.Instance.ShowRewardedVideo(() => rewarded = true, "test");
+        Listener<ToponVideoAd>("mToponVideoAd").onRewardedVideoAdPlayClosed("", false, new AnyThinkAds.Api.ATCallbackInfo());
+        Assert.False(rewarded);
+        Assert.True(GameScene.MusicPlaying());
+    }
+
+    /// <summary>The ad that AdsManager set as the SDK's listener, to report what the SDK would.</summary>
+    static T Listener<T>(string field)
+    {
+        return (T)typeof(AdsManager).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AdsManager.Instance);
     }
 }

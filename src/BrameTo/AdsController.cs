@@ -86,11 +86,11 @@ namespace BrameTo
             AdsManager.Instance.ShowRewardedVideo((isReward) =>
             {
 
-                // Music resumes and onRewarded runs only when the callback reports a reward.
+                // Music resumes whenever the video ends; onRewarded runs only when the callback
+                // reports a reward.
+                SoundController.PlayGameBgMusic();
                 if(isReward)
                 {
-                    SoundController.PlayGameBgMusic();
-                    
                     onRewarded?.Invoke();
                 }
 

@@ -73,6 +73,7 @@ namespace BrameTo
         public void onInterstitialAdFailedToShow(string placementId)
         {
             MonoSingleton<AdsManager>.Instance.OnInterstitialError("Topon", mPlacementName, "failed to show.");
+            mOnRewardAction?.Invoke();
         }
 
         public void onInterstitialAdClose(string placementId, AnyThinkAds.Api.ATCallbackInfo callbackInfo)

@@ -76,6 +76,7 @@ namespace BrameTo
         public void onRewardedVideoAdPlayFail(string placementId, string code, string message)
         {
             MonoSingleton<AdsManager>.Instance.OnVideoError("Topon", mPlacementName, message);
+            mOnRewardAction?.Invoke(false);
         }
 
         public void onRewardedVideoAdPlayClosed(string placementId, bool isReward, AnyThinkAds.Api.ATCallbackInfo callbackInfo)

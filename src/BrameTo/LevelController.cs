@@ -830,6 +830,8 @@ namespace BrameTo
                 //1.通过最终星星数量 判断填充格子动画类型 规则：随机抽一个 递增
                 int times = Singleton<GameViewController>.Instance.GetRewardStarTimes();
                 int loopTimes = 0;
+                // Read before FinishCurrentLevel advances UserCurrentLevel, so it is the level won.
+                int lastLevel = Singleton<UserDataController>.Instance.LevelData.UserCurrentLevel;
                 //2.通过成语列表数量 循环播出动画
                 //增加个延长
                 MonoSingleton<GameManager>.Instance.StartCoroutine(CoroutineUtils.DelayAction(0.5f, () =>
@@ -842,14 +844,6 @@ namespace BrameTo
                          AllTiles[loopTimes].DestroyTile();
                          if (++loopTimes == AllTiles.Count)
                          {
-                             // UserCurrentLevel has already been advanced, so subtracting 1 gives
-                             // the level just won. At the last level the value has wrapped to 1,
-                             // so MaxLevelCount is used instead.
-                             int lastLevel = Singleton<UserDataController>.Instance.LevelData.UserCurrentLevel - 1;
-                             if (Singleton<UserDataController>.Instance.LevelData.UserMaxLevel == MaxLevelCount)
-                             {
-                                 lastLevel = MaxLevelCount;
-                             }
                              Singleton<LevelListViewController>.Instance.RecordLevel_Star(lastLevel, Singleton<GameViewController>.Instance.GetStarCount());
                          }
                      }, true));
@@ -857,7 +851,7 @@ namespace BrameTo
             }
             else
             {
-                // With no tiles left, stars are recorded against the already advanced level.
+                // With no tiles left, stars are recorded at once, before the level is advanced.
                 Singleton<LevelListViewController>.Instance.RecordLevel_Star(Singleton<UserDataController>.Instance.LevelData.UserCurrentLevel, Singleton<GameViewController>.Instance.GetStarCount());
             }
 

@@ -13,7 +13,7 @@ namespace PrivaTix
         void Awake()
         {
             var t = this.gameObject.transform;
-            this.mFormerPosition = t.position.y;
+            this.mFormerPosition = t.localPosition.y;
             // Raises the view by half the screen height plus half its own height, e.g. 1920 screen
             // and 400 rect gives 960 + 200 = 1160. The height halving is integer division.
             t.localPosition = new Vector3(t.localPosition.x, t.localPosition.y + (Screen.height / 2) + (t.GetComponent<RectTransform>().rect.height / 2), t.localPosition.z);
