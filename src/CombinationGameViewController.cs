@@ -760,11 +760,11 @@ public class CombinationGameViewController : Singleton<CombinationGameViewContro
         for (int i = 1; i <= 8; i++)
         {
             // Horizontal pass looks only at the bottom row. Because of gravity, an empty bottom
-            // cell means the whole column is empty. A gap with tiles on both sides is closed by
-            // shifting one side inward.
+            // cell means the whole column is empty. A gap of one or more columns with tiles on
+            // both sides is closed by shifting one side inward, a column at a time.
             CombinationTileInfo find = AllTiles.Find(c => c.logicPos == new Vector2Int(i, 1));
             CombinationTileInfo finding = AllTiles.Find(c => c.logicPos == new Vector2Int(i - 1, 1));
-            CombinationTileInfo findL = AllTiles.Find(c => c.logicPos == new Vector2Int(i + 1, 1));
+            CombinationTileInfo findL = AllTiles.Find(c => c.logicPos.x > i && c.logicPos.y == 1);
 
             if (find == null && finding != null && findL != null)
             {
@@ -780,6 +780,8 @@ public class CombinationGameViewController : Singleton<CombinationGameViewContro
                             info.trans.GetComponent<CombinationGameTile>().TileMove(GetLocalPosByLogicPos(info.logicPos));
                         }
                     }
+                    // Column i now holds what was right of it, which may be empty too.
+                    i--;
                 }
                 else
                 {
@@ -968,9 +970,8 @@ public class CombinationGameViewController : Singleton<CombinationGameViewContro
         }
         else
         {
-            // This placeholder stays the hint target if no idiom qualifies. It has no trans, so
-            // ShowHintTile then shows nothing, but a hint is still charged.
-            CombinationTileInfo findInfo = new CombinationTileInfo();
+            // If no idiom qualifies, the current hint target stays, so nothing is charged below.
+            CombinationTileInfo findInfo = HintTile;
             foreach(List<CombinationTileInfo> infos in IdiomTiles)
             {
                 int totalIndexXDiff = 0;
@@ -982,16 +983,17 @@ public class CombinationGameViewController : Singleton<CombinationGameViewContro
                     totalIndexYDiff += Math.Abs(infos[i].logicPos.y - infos[i + 1].logicPos.y);
                 }
 
-                // Summed step distance between neighbours is 3 only when a four-character idiom
-                // lies in four adjacent cells in a line (or an L), so a single drag can spell it.
-                if(totalIndexXDiff + totalIndexYDiff == 3)
+                // Summed step distance between neighbours is 3 along one axis and 0 along the
+                // other only when a four-character idiom lies in four adjacent cells in a line, so
+                // a single drag can spell it.
+                if(totalIndexXDiff + totalIndexYDiff == 3 && totalIndexXDiff * totalIndexYDiff == 0)
                 {
                     findInfo = infos.First();
                     break;
                 }
             }
 
-            // Asking for the tile already hinted costs nothing.
+            // Asking for the tile already hinted, or finding none, costs nothing.
             if(HintTile == findInfo)
             {
                 return;
@@ -1052,8 +1054,10 @@ public class CombinationGameViewController : Singleton<CombinationGameViewContro
             SetIdiomPosListByLeftIdiomTilesCount();
             // Layout sets are indexed by how many idioms remain, and the new layout must number
             // exactly the remaining tiles. ReplaceAllTilesPos maps the i-th remaining tile in
-            // AllTiles order to the cell holding value i.
+            // AllTiles order to the cell holding value i. The board is then centred again from
+            // the offset it had.
             ReplaceAllTilesPos();
+            AdjustTilesPos();
             ReduceRefreshBtnCount();
             HideHintTile();
 

@@ -864,9 +864,8 @@ public class RiddleGameViewController : Singleton<RiddleGameViewController>
         }
         notMatchTimes = 0;
 
-        // Number of decoys still in play. Answer tiles are never rewritten, because only tiles
-        // whose character is in no slot are collected.
-        int count = AvaTiles.Count - AllTiles.Count;
+        // Decoys still in play. Answer tiles are never rewritten, because only tiles whose
+        // character is in no slot are collected; a decoy showing an answer character is left too.
         List<RiddleAvaInfo> ava = new List<RiddleAvaInfo>();
         foreach (var item in AvaTiles)
         {
@@ -882,7 +881,7 @@ public class RiddleGameViewController : Singleton<RiddleGameViewController>
         }
 
 
-        for (int i = 0; i < count; i++)
+        for (int i = 0; i < ava.Count; i++)
         {
             int random = UnityEngine.Random.Range(0, LevelConfig.level.Puzzle.Puzzle.Count);
             var word = LevelConfig.level.Puzzle.Puzzle.ElementAt(random).ToCharArray()[0];

@@ -1,3 +1,6 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
 
 public class CombinationGameTests
@@ -20,8 +23,11 @@ public class CombinationGameTests
         Assert.False(GameScene.Shows("帆"));
         Assert.Equal("一帆风顺", GameScene.Text("MatchObj(Clone)#1/IdiomText"));
 
-        Drag("万事如意");
-        GameScene.Do("wait 1");
+        GameScene.Trace("万事如意");
+        // No idiom is left to show, so a hint costs nothing.
+        GameScene.Do("click HintButton");
+        Assert.Equal("5", GameScene.Text("HintButton/CountText"));
+        GameScene.Do("wait 2.5");
         Assert.Equal("第1关", GameScene.Text("FinishLevelView/Bg/Content/LevelText"));
         GameScene.Do("click NextLevelButton");
         GameScene.Do("wait 2");
@@ -51,5 +57,21 @@ public class CombinationGameTests
         GameScene.Do("wait 2");
         Assert.True(GameScene.Shows("帆"));
         Assert.True(GameScene.Shows("万"));
+    }
+
+    [Fact]
+    public void ColumnsLeftEmptyBetweenTilesCloseUp()
+    {
+        GameScene.Start();
+        UserDataController.Instance.LevelData.CombinationGameCurrentLevel = 3;
+        // With this seed level 3 takes the layout whose first idiom stands alone in the last
+        // column, three empty columns away from the others.
+        typeof(UnityEngine.Random).GetField("sRandom", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Random(2));
+        GameScene.Do("click CombinationGameButton");
+        GameScene.Do("wait 2");
+
+        Transform tiles = Player.Find("CombinationGameView/Content/Tiles").transform;
+        int[] columns = tiles.Cast<Transform>().Select(t => (int)System.Math.Round((t.localPosition.x + 441) / 126)).Distinct().ToArray();
+        Assert.Equal(columns.Max() - columns.Min() + 1, columns.Length);
     }
 }
