@@ -131,7 +131,7 @@ public class FillGameTile : MonoBehaviour
     public float GetTilePosX(){
         // Uses the saved local position, so the world X is the resting one even mid-drop or
         // mid-shake.
-        return transform.TransformPoint(new Vector3(OriginLocalPosX,OriginLocalPosY)).x;
+        return transform.parent.TransformPoint(new Vector3(OriginLocalPosX,OriginLocalPosY)).x;
     }
     
     void Update()

@@ -745,7 +745,7 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
         List<FillTileInfo> charInfos = new List<FillTileInfo>();
         foreach (FillTileInfo fillTile in FillTiles)
         {
-            int i = UnityEngine.Random.Range(0, charInfos.Count);
+            int i = UnityEngine.Random.Range(0, charInfos.Count + 1);
             charInfos.Insert(i, fillTile);
         }
 
@@ -1075,7 +1075,7 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
                                     {
                                         info.trans.GetComponent<FillGameTile>().MatchSuccess();
                                         info.trans.GetComponent<FillGameTile>().ShowCoinAni(0);
-                                        info.trans.GetComponent<FillGameTile>().TileScaleAni(idioms.IndexOf(info));
+                                        info.trans.GetComponent<FillGameTile>().TileScaleAni(idioms1.IndexOf(info));
                                     }
                                 }
                             }

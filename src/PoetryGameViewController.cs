@@ -243,15 +243,15 @@ public class PoetryGameViewController : Singleton<PoetryGameViewController>
 
         foreach (var ftile in FillTiles)
         {
-            // Each answer tile goes in at a random index, which shuffles the list as it is built.
-            // With an empty list, Range(0, 0) gives 0.
-            var r = Random.Range(0, tempAvaList.Count);
+            // Each answer tile goes in at a random index, the end included, which shuffles the list
+            // as it is built. With an empty list, Range(0, 1) gives 0.
+            var r = Random.Range(0, tempAvaList.Count + 1);
             tempAvaList.Insert(r, new PoetryAvailableTileInfo() { character=ftile.character});
         }
 
         foreach (var pChar in mPuzzleCharacter)
         {
-            var r = Random.Range(0, tempAvaList.Count);
+            var r = Random.Range(0, tempAvaList.Count + 1);
             // Only the first character of each decoy string is used.
             tempAvaList.Insert(r, new PoetryAvailableTileInfo() { character = pChar.ToCharArray()[0] });
         }
@@ -730,8 +730,10 @@ public class PoetryGameViewController : Singleton<PoetryGameViewController>
             return;
         }
 
-        // The hint uses the first answer tile with the selected character.
-        var avaTile = AvaTiles.Find(c => c.character == SelectedTile.character);
+        // The hint uses the first answer tile with the selected character that does not already
+        // sit on another blank of that character, as in a solved line.
+        var avaTile = AvaTiles.Find(c => c.character == SelectedTile.character
+            && FillTiles.Find(f => f != SelectedTile && f.linkedAvailableTile == c && f.character == c.character) == null);
         
         // If that tile is already placed elsewhere, it returns to its origin and is unlinked. It
         // is then clicked after 0.2 s so the return can finish. This path spends no hint.

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -66,7 +65,7 @@ public class CombinationGameTests
         UserDataController.Instance.LevelData.CombinationGameCurrentLevel = 3;
         // With this seed level 3 takes the layout whose first idiom stands alone in the last
         // column, three empty columns away from the others.
-        typeof(UnityEngine.Random).GetField("sRandom", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Random(2));
+        GameScene.Seed(2);
         GameScene.Do("click CombinationGameButton");
         GameScene.Do("wait 2");
 

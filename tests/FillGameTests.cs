@@ -14,9 +14,12 @@ public class FillGameTests
     public void FillingEveryBlankFinishesTheLevel()
     {
         GameScene.Start();
+        // The choices are shuffled: with this seed the first blank's 一 is not dealt last.
+        GameScene.Seed(3);
         GameScene.Do("click FillGameButton");
         GameScene.Do("wait 2");
         Assert.Equal("第1关", GameScene.Text("TopWidgets/LevelText"));
+        Assert.NotEqual("一", GameScene.Text("AvailableTileObj(Clone)#3/AvailableTile/CharacterText"));
 
         Tap("一");
         Assert.Equal("意", GameScene.Text("FillGameTile(Clone)#4/TileImage/MatchText"));

@@ -39,6 +39,12 @@ public static class GameScene
         Engine.RunFrame();
     }
 
+    /// <summary>Seeds the engine's random numbers, so that a shuffle or a layout comes out the same.</summary>
+    public static void Seed(int seed)
+    {
+        typeof(UnityEngine.Random).GetField("sRandom", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Random(seed));
+    }
+
     /// <summary>Runs a player command, as typed at the host.</summary>
     public static void Do(string command)
     {

@@ -20,7 +20,10 @@ public class PoetryGameTests
     public void FillingEveryLineFinishesThePoem()
     {
         GameScene.Start();
+        // The tiles are shuffled: with this seed the first blank's 明 is not dealt last.
+        GameScene.Seed(3);
         GameScene.Do("click PoetryGameButton");
+        Assert.NotEqual("明", GameScene.Text("PeotryAvailableTile(Clone)#7/CharacterBg/Character"));
         Assert.Equal("静夜思", GameScene.Text("PoetryTitleText"));
         Assert.Equal("李白", GameScene.Text("PoetryAuthor"));
 
