@@ -492,12 +492,15 @@ public class GameView : MonoBehaviour
     }
     private void ShowTileAni(Image image) {
         Transform trans = image.transform;
-        // A hide still shrinking the tile is completed first, so it cannot deactivate the tile
-        // after this show. The guard on activeSelf keeps a visible tile from replaying its pop-in.
-        trans.DOKill(true);
+        // This is guarded on activeSelf so an already visible tile does not replay its pop-in. A
+        // hide still shrinking the tile is stopped, so it cannot deactivate the tile after this
+        // show, and the tile grows back from where it is.
+        trans.DOKill();
         if (!trans.gameObject.activeSelf) {
             trans.gameObject.SetActive(true);
             trans.localScale = Vector3.zero;
+            trans.DOScale(Vector3.one, 0.2f).SetEase(Ease.InOutBack);
+        } else {
             trans.DOScale(Vector3.one, 0.2f).SetEase(Ease.InOutBack);
         }
     }
