@@ -499,10 +499,8 @@ public class GameView : MonoBehaviour
         if (!trans.gameObject.activeSelf) {
             trans.gameObject.SetActive(true);
             trans.localScale = Vector3.zero;
-            trans.DOScale(Vector3.one, 0.2f).SetEase(Ease.InOutBack);
-        } else {
-            trans.DOScale(Vector3.one, 0.2f).SetEase(Ease.InOutBack);
         }
+        trans.DOScale(Vector3.one, 0.2f).SetEase(Ease.InOutBack);
     }
     private void HideTileAni(Image image) {
         Transform trans = image.transform;
