@@ -8,31 +8,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class PoetryTileInfo
-{
-    public char character;
-    public bool isFillArea;
-    public Vector2Int logicPos;
-    public Transform trans;
-    public PoetryAvailableTileInfo linkedAvailableTile;
-
-    /// <summary>
-    /// Gives the slot an empty linked tile, so callers can read its fields before any character is
-    /// placed.
-    /// </summary>
-    public void Init()
-    {
-        linkedAvailableTile = new PoetryAvailableTileInfo();
-    }
-}
-
-public class PoetryAvailableTileInfo
-{
-    public Vector2Int logicPos;
-    public char character;
-    public Transform trans;
-}
-
 /// <summary>
 /// Holds the rewards granted after play. InitController must run first, or every getter meets a
 /// null dictionary.
