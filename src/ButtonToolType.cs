@@ -7,6 +7,4 @@ public enum ButtonToolType
     SeekButton,
     FindButton,
     RefreshButton,
-    // The hint tool, under the name the tool popup reads.
-    ShoudButton = HintButton,
 }

@@ -72,9 +72,9 @@ public class FinishLevelView : MonoBehaviour
         mNextLevelButton.onClick.AddListener(() => {
             Singleton<SoundController>.Instance.PlayButtonClick();
 
-            // Only GameOne loads and opens the next level here; for the other types the finish
-            // view is just closed, returning to the game view beneath.
-            if (LevelListViewController.gameType == GameType.GameOne) {
+            // Only the idiom game loads and opens the next level here; for the other types the
+            // finish view is just closed, returning to the game view beneath.
+            if (LevelListViewController.gameType == GameType.IdiomGame) {
                 Singleton<FinishLevelViewController>.Instance.LoadNextLevelData();
                 BrameToUtil.ViewController.ShowNormalView(BrameTo.ViewName.GAME_VIEW);
             }
@@ -116,7 +116,7 @@ public class FinishLevelView : MonoBehaviour
     }
 
     private void RefreshViewCoinText() {
-        if (LevelListViewController.gameType == GameType.GameOne) {
+        if (LevelListViewController.gameType == GameType.IdiomGame) {
             Singleton<GameViewController>.Instance.RefreshGameView();
         }else if (LevelListViewController.gameType == GameType.FillGame) {
             Singleton<IdiomFillGameViewController>.Instance.RefreshFillGameView();

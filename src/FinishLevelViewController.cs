@@ -56,7 +56,7 @@ public class FinishLevelViewController : Singleton<FinishLevelViewController>
     {
         // Defaults to 1 for any game type not matched below.
         int finishLevel = 1;
-        if (LevelListViewController.gameType == GameType.MainGame)
+        if (LevelListViewController.gameType == GameType.IdiomGame)
         {
             // UserCurrentLevel has already advanced past the finished level, so subtract one; if
             // that gives 0 the counter wrapped, and the last level is reported instead.
@@ -118,7 +118,7 @@ public class FinishLevelViewController : Singleton<FinishLevelViewController>
         // Each game type keeps its own finish counter; once it reaches 2 it is reset to 0 and a
         // bonus is granted, so the bonus comes every second finished level.
         bool isReward = false;
-        if (LevelListViewController.gameType == GameType.MainGame)
+        if (LevelListViewController.gameType == GameType.IdiomGame)
         {
             if (UserDataController.Instance.LevelData.FinishLevelTimes >= 2)
             {

@@ -192,7 +192,7 @@ public class GameViewController : Singleton<GameViewController>
             }
             else
             {
-                VideoGetBtnToolViewController.ShowVideoRewardView(ButtonToolType.HintButton, GameType.MainGame);
+                VideoGetBtnToolViewController.ShowVideoRewardView(ButtonToolType.HintButton, GameType.IdiomGame);
             }
         }
 
@@ -203,7 +203,7 @@ public class GameViewController : Singleton<GameViewController>
     {
         if (IsHintBtnCountEmpty())
         {
-            VideoGetBtnToolViewController.ShowVideoRewardView(ButtonToolType.HintButton, GameType.MainGame);
+            VideoGetBtnToolViewController.ShowVideoRewardView(ButtonToolType.HintButton, GameType.IdiomGame);
         }
     }
 
@@ -299,7 +299,7 @@ public class GameViewController : Singleton<GameViewController>
             }
             else
             {
-                VideoGetBtnToolViewController.ShowVideoRewardView(ButtonToolType.SeekButton, GameType.MainGame);
+                VideoGetBtnToolViewController.ShowVideoRewardView(ButtonToolType.SeekButton, GameType.IdiomGame);
             }
         }
         else
@@ -314,7 +314,7 @@ public class GameViewController : Singleton<GameViewController>
     {
         if (UserDataController.Instance.BackpackData.UserGameBtnTools.SeekBtnCount == 0)
         {
-            VideoGetBtnToolViewController.ShowVideoRewardView(ButtonToolType.SeekButton, GameType.MainGame);
+            VideoGetBtnToolViewController.ShowVideoRewardView(ButtonToolType.SeekButton, GameType.IdiomGame);
         }
     }
 
@@ -391,7 +391,7 @@ public class GameViewController : Singleton<GameViewController>
             }
             else
             {
-                VideoGetBtnToolViewController.ShowVideoRewardView(ButtonToolType.FindButton, GameType.MainGame);
+                VideoGetBtnToolViewController.ShowVideoRewardView(ButtonToolType.FindButton, GameType.IdiomGame);
             }
         }
         else
@@ -407,7 +407,7 @@ public class GameViewController : Singleton<GameViewController>
     {
         if (UserDataController.Instance.BackpackData.UserGameBtnTools.FindBtnCount == 0)
         {
-            VideoGetBtnToolViewController.ShowVideoRewardView(ButtonToolType.FindButton, GameType.MainGame);
+            VideoGetBtnToolViewController.ShowVideoRewardView(ButtonToolType.FindButton, GameType.IdiomGame);
         }
     }
 

@@ -46,7 +46,7 @@ public class HomeView : MonoBehaviour
             BrameToUtil.ViewController.CloseView(ViewName.HOME_VIEW);
             // The current game type is recorded after the view switch, so it is set only after the
             // new view's startup has begun.
-            LevelListViewController.SetCurGameType(GameType.MainGame);
+            LevelListViewController.SetCurGameType(GameType.IdiomGame);
         });
         // load idiom menu
         mIdiomBookButton.onClick.AddListener(() => {

@@ -37,7 +37,7 @@ public class LevelBtn : MonoBehaviour
         // Starts as unlocked, so any game type without a branch below shows every level as open.
         bool isUnlock = true;
 
-        if(LevelListViewController.gameType == GameType.Normal)
+        if(LevelListViewController.gameType == GameType.IdiomGame)
         {
             isUnlock = Singleton<UserDataController>.Instance.LevelData.UserMaxLevel >= btnLevel;
         }
@@ -80,7 +80,7 @@ public class LevelBtn : MonoBehaviour
         mLevelBtn.onClick.AddListener(() => {
             Singleton<SoundController>.Instance.PlayButtonClick();
             
-            if(LevelListViewController.gameType == GameType.Normal)
+            if(LevelListViewController.gameType == GameType.IdiomGame)
             {
                 if (Singleton<UserDataController>.Instance.LevelData.UserMaxLevel >= btnLevel)
                 {
@@ -159,11 +159,11 @@ public class LevelBtn : MonoBehaviour
 
     private void InitStarCount()
     {
-        // Stars show for levels strictly below the unlock mark. In the normal mode the check is
+        // Stars show for levels strictly below the unlock mark. In the idiom game the check is
         // >=, so the current level also shows stars there. The equality test lets the last level
         // show stars once the whole set is cleared.
         bool isUnlockStar = true;
-        if(LevelListViewController.gameType == GameType.Normal)
+        if(LevelListViewController.gameType == GameType.IdiomGame)
         {
             isUnlockStar = Singleton<UserDataController>.Instance.LevelData.UserMaxLevel >= btnLevel || Singleton<UserDataController>.Instance.LevelData.UserMaxLevel == Singleton<BrameTo.LevelController>.Instance.MaxLevelCount;
         }

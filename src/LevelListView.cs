@@ -53,7 +53,7 @@ public class LevelListView : MonoBehaviour
     {
         int allLevel = 0;
         int maxUnlockLevel = 0;
-        if (LevelListViewController.gameType == GameType.Normal)
+        if (LevelListViewController.gameType == GameType.IdiomGame)
         {
             allLevel = Singleton<BrameTo.LevelController>.Instance.MaxLevelCount;
             // Scrolls to 15 levels before the furthest unlocked level, so that level is not at the

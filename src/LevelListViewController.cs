@@ -7,10 +7,6 @@ using UnityEngine.UI;
 public enum GameType
 {
     IdiomGame,         //成语连连看
-    MainGame = IdiomGame,
-    Normal = IdiomGame,
-    GameOne = IdiomGame,
-    FourCharIdiomGame = IdiomGame,
     FillGame,          //填字游戏
     PoetryGame,        //诗词消消乐
     RiddleGame,        //猜谜游戏

@@ -77,7 +77,7 @@ public class PauseView : MonoBehaviour
 
             // Restart calls a different method name for each mode, so a new game type needs its
             // own branch here.
-            if(LevelListViewController.gameType == GameType.Normal)
+            if(LevelListViewController.gameType == GameType.IdiomGame)
             {
                 Singleton<GameViewController>.Instance.RestartCurLevel();
             }

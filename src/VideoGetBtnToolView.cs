@@ -80,7 +80,7 @@ public class VideoGetBtnToolView : MonoBehaviour
         Sprite refreshSp = Resources.Load("Images/View/CombinationGameView/refresh_icon", typeof(Sprite)) as Sprite;
 
         // A ToolType matching none of these branches keeps the prefab's own sprite and text.
-        if (ToolType == ButtonToolType.ShoudButton)
+        if (ToolType == ButtonToolType.HintButton)
         {
             mToolImage.sprite = shouSp;
             mToolText.text = "显示成语的首尾字";

@@ -30,7 +30,7 @@ public class VideoGetBtnToolViewController : Singleton<VideoGetBtnToolViewContro
     /// </summary>
     public void RewardBtnTool()
     {
-        if(gameType == GameType.FourCharIdiomGame)
+        if(gameType == GameType.IdiomGame)
         {
             if(VideoGetBtnToolView.ToolType == ButtonToolType.HintButton)
             {
@@ -95,7 +95,7 @@ public class VideoGetBtnToolViewController : Singleton<VideoGetBtnToolViewContro
     /// </summary>
     public void OnPurchaseBtn()
     {
-        if (gameType == GameType.FourCharIdiomGame)
+        if (gameType == GameType.IdiomGame)
         {
             // Coins and PurchaseTimes change only in memory here; they reach storage through the
             // Save inside RewardBtnTool.
@@ -181,7 +181,7 @@ public class VideoGetBtnToolViewController : Singleton<VideoGetBtnToolViewContro
     {
         int times = 0;
 
-        if (gameType == GameType.FourCharIdiomGame)
+        if (gameType == GameType.IdiomGame)
         {
             times = Singleton<UserDataController>.Instance.BackpackData.UserGameBtnTools.PurchaseTimes;
         }
@@ -212,7 +212,7 @@ public class VideoGetBtnToolViewController : Singleton<VideoGetBtnToolViewContro
     /// </summary>
     public void RefreshView()
     {
-        if(gameType == GameType.FourCharIdiomGame)
+        if(gameType == GameType.IdiomGame)
         {
             Singleton<GameViewController>.Instance.RefreshGameView();
         }
