@@ -31,7 +31,7 @@ public class CombinationGameViewController : Singleton<CombinationGameViewContro
     //父物体初始坐标，是各关卡方块父物体的初始坐标
 
     private static float dropTime = 1f;
-    private float curOffest = 0f;
+    private float curOffset = 0f;
 
     private CombinationGameLevelConfig LevelConfig;
     //记录关卡数据
@@ -816,17 +816,17 @@ public class CombinationGameViewController : Singleton<CombinationGameViewContro
         // 2–5 give 3.5 - 4.5 = -1, so the parent moves one cell (126px) to the right.
         float midIndex = (TilesExistIndex.First() + TilesExistIndex.Last()) / 2f - 4.5f;
 
-        // curOffest holds the shift already applied, so only the change is moved. Resetting
-        // curOffest without resetting the position would double the shift.
-        TilesTrans.DOLocalMoveX(TilesTrans.localPosition.x - (midIndex - curOffest) * 126, 0.2f);
+        // curOffset holds the shift already applied, so only the change is moved. Resetting
+        // curOffset without resetting the position would double the shift.
+        TilesTrans.DOLocalMoveX(TilesTrans.localPosition.x - (midIndex - curOffset) * 126, 0.2f);
 
-        curOffest = midIndex;
+        curOffset = midIndex;
     }
 
     private void TileTransPosToOrigin()
     {
         TilesTrans.localPosition = OriginTileTransLocalPos;
-        curOffest = 0;
+        curOffset = 0;
     }
 
     public void CleanAllObj()

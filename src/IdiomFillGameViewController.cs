@@ -751,7 +751,7 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
 
         for (int i = 0; i < charInfos.Count; i++)
         {
-            AvailableTileInfo aInfo = new AvailableTileInfo() { logicPos = GetAvalogicPosByIndex(i), character = charInfos[i].character };
+            AvailableTileInfo aInfo = new AvailableTileInfo() { logicPos = GetAvaLogicPosByIndex(i), character = charInfos[i].character };
             AvailableTiles.Add(aInfo);
         }
     }
@@ -859,7 +859,7 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
     /// </summary>
     /// <param name="index">index</param>
     /// <returns>逻辑坐标</returns>
-    Vector2Int GetAvalogicPosByIndex(int index)
+    Vector2Int GetAvaLogicPosByIndex(int index)
     {
         // Row width grows with the number of choices: 6 per row up to 18, 7 up to 21, otherwise 8.
         // Rows are filled from y = 3 downward. With 18 choices, index 7 goes to (2,2).
@@ -1737,20 +1737,20 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
     /// 修改当前关卡
     /// </summary>
     /// <param name="level">关卡</param>
-    public void StarLevel(int level)
+    public void StartLevel(int level)
     {
         UserDataController.Instance.LevelData.FillGameCurrentLevel = level;
 
         UserDataController.Instance.Save();
 
-        StarCurLevel();
+        StartCurLevel();
     }
 
     /// <summary>
     /// The star count is cleared and the tiles are destroyed before rebuilding, so nothing from the
     /// previous layout remains.
     /// </summary>
-    public void StarCurLevel()
+    public void StartCurLevel()
     {
         //关闭滚条
         ResetProgressAndStar();

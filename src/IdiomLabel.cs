@@ -9,10 +9,10 @@ public class IdiomLabel : MonoBehaviour
 
     public void Init(string idiom) {
         mIdiomText.text = idiom;
-        SuperScrollView.ClickEventListener.Get(gameObject).SetClickEventHandler(ShowIdiomBookView);
+        SuperScrollView.ClickEventListener.Get(gameObject).SetClickEventHandler(ShowTranslationView);
     }
 
-    private void ShowIdiomBookView(GameObject obj) {
+    private void ShowTranslationView(GameObject obj) {
         Singleton<TranslationViewController>.Instance.SetIdiom(mIdiomText.text);
         BrameToUtil.ViewController.ShowPopUpView(BrameTo.ViewName.TRANSLATION_VIEW);
     }

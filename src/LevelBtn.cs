@@ -98,7 +98,7 @@ public class LevelBtn : MonoBehaviour
                 if(Singleton<UserDataController>.Instance.LevelData.FillGameMaxUnlockLevel >= btnLevel)
                 {
                     BrameToUtil.ViewController.CloseView(BrameTo.ViewName.POETRY_GAME_VIEW);
-                    Singleton<IdiomFillGameViewController>.Instance.StarLevel(btnLevel);
+                    Singleton<IdiomFillGameViewController>.Instance.StartLevel(btnLevel);
                     ContinueGame();
                     BrameToUtil.ViewController.CloseView(BrameTo.ViewName.LEVEL_LIST_VIEW);
                     BrameToUtil.ViewController.CloseView(BrameTo.ViewName.PAUSE_VIEW);

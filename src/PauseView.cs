@@ -83,7 +83,7 @@ public class PauseView : MonoBehaviour
             }
             else if(LevelListViewController.gameType == GameType.FillGame)
             {
-                Singleton<IdiomFillGameViewController>.Instance.StarCurLevel();
+                Singleton<IdiomFillGameViewController>.Instance.StartCurLevel();
             }
             else if(LevelListViewController.gameType == GameType.PoetryGame)
             {

@@ -106,7 +106,7 @@ public class PoetryGameViewController : Singleton<PoetryGameViewController>
     private void LoadLevelData() 
     {
         SetPoetryTitleAndAuthor();
-        SetPoetrtSentences();
+        SetPoetrySentences();
         SetFillTileLogicPos();
         SetPuzzleCharacter();
     }
@@ -117,7 +117,7 @@ public class PoetryGameViewController : Singleton<PoetryGameViewController>
         mPoetryAuthor = LevelConfig.poetryLevel.Author;
     }
 
-    private void SetPoetrtSentences() 
+    private void SetPoetrySentences() 
     {
         mPoetrySentences.Clear();
         foreach (var sentence in LevelConfig.poetryLevel.Poetry)
@@ -259,7 +259,7 @@ public class PoetryGameViewController : Singleton<PoetryGameViewController>
         for (int i = 0; i < tempAvaList.Count; i++)
         {
             // Slots are assigned after shuffling, so the grid position follows the shuffled order.
-            tempAvaList[i].logicPos = GetAvalogicPosByIndex(tempAvaList.Count,i);
+            tempAvaList[i].logicPos = GetAvaLogicPosByIndex(tempAvaList.Count,i);
             AvaTiles.Add(tempAvaList[i]);
         }
 
@@ -283,7 +283,7 @@ public class PoetryGameViewController : Singleton<PoetryGameViewController>
     /// 20 uses 7 columns, so index 9 maps to (3, 2). These thresholds must match the ones in
     /// GetAvaLocalPosByLogicPos.
     /// </summary>
-    private Vector2Int GetAvalogicPosByIndex(int count,int index) 
+    private Vector2Int GetAvaLogicPosByIndex(int count,int index) 
     {
         if (count <= 18)
         {

@@ -81,18 +81,18 @@ public class RiddleGameViewController : Singleton<RiddleGameViewController>
         mAvaTrans = content.Find("AvailableFillTiles");
     }
 
-    public void LoadDateFromJson(int level)
+    public void LoadDataFromJson(int level)
     {
         // Level 5 loads the config named "Level_5".
         string levelName = $"Level_{level}";
 
         LevelConfig = RiddleGameLevelConfig.LoadFromJson(levelName);
 
-        LoadLevelDate();
+        LoadLevelData();
         MonoSingleton<BrameTo.Server>.Instance.ReportLevelStart("riddle", "stage01", level);
     }
 
-    private void LoadLevelDate()
+    private void LoadLevelData()
     {
         SetRiddle();
         SetTips();
@@ -159,7 +159,7 @@ public class RiddleGameViewController : Singleton<RiddleGameViewController>
             AvaTiles.Add(new RiddleAvaInfo()
             {
                 character = list[i],
-                logicPos = GetAvalogicPosByIndex(i),
+                logicPos = GetAvaLogicPosByIndex(i),
             });
         }
     }
@@ -168,7 +168,7 @@ public class RiddleGameViewController : Singleton<RiddleGameViewController>
     /// Six tiles per row, with rows counting down from 3. Index 0 gives (1,3), index 7 gives (2,2)
     /// and index 12 gives (1,1).
     /// </summary>
-    private Vector2Int GetAvalogicPosByIndex(int index)
+    private Vector2Int GetAvaLogicPosByIndex(int index)
     {
         return new Vector2Int(index % 6 + 1, 3 - index / 6);
     }
@@ -176,7 +176,7 @@ public class RiddleGameViewController : Singleton<RiddleGameViewController>
     public void BuildGame()
     {
         RefreshViewText();
-        LoadDateFromJson(Singleton<UserDataController>.Instance.LevelData.RiddleGameCurrentLevel);
+        LoadDataFromJson(Singleton<UserDataController>.Instance.LevelData.RiddleGameCurrentLevel);
         SetAllList();
         BuildRiddleAndTips();
         BuildTiles();

@@ -83,7 +83,7 @@ public class TranslationView : MonoBehaviour
     }
     #endregion
 
-    #region Reresh
+    #region Refresh
     private void Update()
     {
     }

@@ -23,14 +23,14 @@ public class VideoGetBtnToolView : MonoBehaviour
 
     private void Start()
     {
-        InitButons();
+        InitButtons();
         InitTool();
         RefreshPurchaseBtnText();
         InitController();
     }
 
     #region Init
-    private void InitButons()
+    private void InitButtons()
     {
         mCloseBtn.onClick.AddListener(() =>
         {

@@ -9,7 +9,7 @@ namespace BrameTo
         public abstract void Init();
         public abstract bool IsLoaded();
         public abstract void Load();
-        public abstract void Show(Action onReward, string placement = null);
+        public abstract void Show(Action onClose, string placement = null);
     }
 
     public class ToponInterstitialAd : RDInterstitialAd, AnyThinkAds.Api.ATInterstitialAdListener
@@ -17,7 +17,7 @@ namespace BrameTo
         private string mPlacementId;
         private string mPlacementName;
         private string mShowedPlacementName;
-        private Action mOnRewardAction;
+        private Action mOnCloseAction;
 
         /// <summary>
         /// name is the report label used when no placement is given; id is the ad network placement
@@ -47,15 +47,15 @@ namespace BrameTo
             AnyThinkAds.Api.ATInterstitialAd.Instance.loadInterstitialAd(mPlacementId, localInfo);
         }
 
-        public override void Show(Action onReward, string placement = null)
+        public override void Show(Action onClose, string placement = null)
         {
             // Keeps the placement label so the show and click reports match this call.
             mShowedPlacementName = placement ?? mPlacementName;
-            mOnRewardAction = onReward;
+            mOnCloseAction = onClose;
 
             AnyThinkAds.Api.ATInterstitialAd.Instance.showInterstitialAd(mPlacementId);
         }
-        #region 继承Toppon
+        #region 继承Topon
         public void onInterstitialAdLoad(string placementId)
         {
             MonoSingleton<AdsManager>.Instance.OnInterstitialLoaded("Topon", mPlacementName);
@@ -73,7 +73,7 @@ namespace BrameTo
         public void onInterstitialAdFailedToShow(string placementId)
         {
             MonoSingleton<AdsManager>.Instance.OnInterstitialError("Topon", mPlacementName, "failed to show.");
-            mOnRewardAction?.Invoke();
+            mOnCloseAction?.Invoke();
         }
 
         public void onInterstitialAdClose(string placementId, AnyThinkAds.Api.ATCallbackInfo callbackInfo)
@@ -82,7 +82,7 @@ namespace BrameTo
             // requested.
             MonoSingleton<AdsManager>.Instance.OnInterstitialClosed("Topon", mPlacementName);
             Load();
-            mOnRewardAction?.Invoke();
+            mOnCloseAction?.Invoke();
         }
 
         public void onInterstitialAdClick(string placementId, AnyThinkAds.Api.ATCallbackInfo callbackInfo)

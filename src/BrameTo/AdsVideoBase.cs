@@ -52,7 +52,7 @@ namespace BrameTo
 
             AnyThinkAds.Api.ATRewardedVideo.Instance.showAd(mPlacementId);
         }
-        #region 继承Toppon
+        #region 继承Topon
         public void onRewardedVideoAdLoaded(string placementId)
         {
             MonoSingleton<AdsManager>.Instance.OnVideoLoaded("Topon", mPlacementName);

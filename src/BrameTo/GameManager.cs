@@ -61,7 +61,7 @@ namespace BrameTo{
 
         public void HideNetworkDisabledView(string msg)
         {
-            MonoSingleton<NetworkController>.Instance.HideNetworkDisableView(msg);
+            MonoSingleton<NetworkController>.Instance.HideNetworkDisabledView(msg);
         }
 
         // Update is called once per frame

@@ -32,7 +32,7 @@ namespace BrameTo
         /// </summary>
         public void InitTile(char character, Transform trans)
         {
-            SetlocalScale();
+            SetLocalScale();
             SetCharacter(character.ToString());
             InitMask();
             SetTileParent(trans);
@@ -204,7 +204,7 @@ namespace BrameTo
             return maskMode;
         }
 
-        public void SetlocalScale()
+        public void SetLocalScale()
         {
             this.transform.localScale = Vector2.one;
         }

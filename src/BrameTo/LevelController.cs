@@ -97,7 +97,7 @@ namespace BrameTo
         }
 
         //从配置表读取成语
-        public void GetdiomList()
+        public void GetIdiomList()
         {
             mIdioms.Clear();
             foreach (var item in levelConfig.level.Idioms)
@@ -162,7 +162,7 @@ namespace BrameTo
             string levelName = "Level_" + levelIndex;
             LoadLevelFromJson(levelName);
 
-            GetdiomList();
+            GetIdiomList();
             GetIdiomsCharacterLogicPos();
             GetIdiomPosDic();
             GetTranslationList();
@@ -507,7 +507,7 @@ namespace BrameTo
             // CheckAndRemoveTileTrace.
             if (!mIdiomTiles.Contains(tile))
             {
-                if (!CheckSelectedIdiomListIsVaild(tile))
+                if (!CheckSelectedIdiomListIsValid(tile))
                 {
                     return;
                 }
@@ -567,13 +567,13 @@ namespace BrameTo
         }
 
         //检查当前选中格子是否符合规范
-        bool CheckSelectedIdiomListIsVaild(IdiomTile tile)
+        bool CheckSelectedIdiomListIsValid(IdiomTile tile)
         {
             if (mIdiomTiles.Count == 0)
             {
                 return true;
             }
-            bool isVaild = true;
+            bool isValid = true;
             var lastLogicPosX = mIdiomTiles.Last().GetLogicPos().x;
             var lastLogicPosY = mIdiomTiles.Last().GetLogicPos().y;
             var curLogicPosX = tile.GetLogicPos().x;
@@ -583,9 +583,9 @@ namespace BrameTo
             // Only orthogonal neighbours are allowed. A diagonal step gives 2 and is rejected.
             if (xOffset + yOffset > 1)
             {
-                isVaild = false;
+                isValid = false;
             }
-            return isVaild;
+            return isValid;
         }
 
         /// <summary>

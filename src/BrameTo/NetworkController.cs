@@ -25,7 +25,7 @@ namespace BrameTo
         }
 
         //隐藏网络不可用弹窗
-        public void HideNetworkDisableView(string msg)
+        public void HideNetworkDisabledView(string msg)
         {       
              BrameToUtil.ViewController.CloseView(ViewName.NETWORK_VIEW, null);
         }
