@@ -762,11 +762,11 @@ public class CombinationGameViewController : Singleton<CombinationGameViewContro
             // Horizontal pass looks only at the bottom row. Because of gravity, an empty bottom
             // cell means the whole column is empty. A gap of one or more columns with tiles on
             // both sides is closed by shifting one side inward, a column at a time.
-            CombinationTileInfo find = AllTiles.Find(c => c.logicPos == new Vector2Int(i, 1));
-            CombinationTileInfo finding = AllTiles.Find(c => c.logicPos == new Vector2Int(i - 1, 1));
-            CombinationTileInfo findL = AllTiles.Find(c => c.logicPos.x > i && c.logicPos.y == 1);
+            CombinationTileInfo curInfo = AllTiles.Find(c => c.logicPos == new Vector2Int(i, 1));
+            CombinationTileInfo leftInfo = AllTiles.Find(c => c.logicPos == new Vector2Int(i - 1, 1));
+            CombinationTileInfo rightInfo = AllTiles.Find(c => c.logicPos.x > i && c.logicPos.y == 1);
 
-            if (find == null && finding != null && findL != null)
+            if (curInfo == null && leftInfo != null && rightInfo != null)
             {
                 // Gaps right of column 3 pull later columns left; gaps at column 3 or less push
                 // earlier columns right, so the board stays roughly central.

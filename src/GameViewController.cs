@@ -497,11 +497,11 @@ public class GameViewController : Singleton<GameViewController>
         int selectIndex = curIndex;
         int k = -1;
         // Caps the search at ItemCount - 1 probes.
-        int num = ItemCount - 1;
+        int probeCount = ItemCount - 1;
         int step = 1;
-        while (num > 0)
+        while (probeCount > 0)
         {
-            num--;
+            probeCount--;
             k = -k;
             int sel = deleteIdiomIndex + k * step;
             int playIndex = this.GetItemIndexByListViewIndex(ItemCount, sel);

@@ -1015,23 +1015,22 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
     /// </summary>
     public bool CheckIdiomTile()
     {
-        bool flag = false;
+        bool isAnyNotMatch = false;
         foreach (List<FillTileInfo> idioms in IdiomTiles)
         {
             if (idioms.Contains(idioms.Find(c => c.isNeedFill)))
             {
-                // This flag is set as soon as a blank is still empty, and only idioms without such
-                // a blank are graded.
-                bool isAllLinked = false;
+                // Only idioms without an empty blank are graded.
+                bool hasEmptyBlank = false;
                 foreach (FillTileInfo info in idioms)
                 {
                     if (info.isNeedFill && info.linkedAvailableTile == null)
                     {
-                        isAllLinked = true;
+                        hasEmptyBlank = true;
                         break;
                     }
                 }
-                if (!isAllLinked)
+                if (!hasEmptyBlank)
                 {
                     bool isAllMatch = true;
                     foreach (FillTileInfo info in idioms)
@@ -1096,7 +1095,7 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
                                 info.linkedAvailableTile.trans.GetComponent<AvailableTileObj>().MatchFailed();
                             }
                         }
-                        flag = true;
+                        isAnyNotMatch = true;
                         //填错结束
                         FrameToNotMatchSprite();
                         // A wrong idiom shows the red frame and drops the multiplier back to 1.
@@ -1108,7 +1107,7 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
         }
 
         CheckIsFinishLevel();
-        return flag;
+        return isAnyNotMatch;
     }
 
     /// <summary>
@@ -1116,16 +1115,16 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
     /// </summary>
     public void CheckIsFinishLevel()
     {
-        bool flag = false;
+        bool hasBlankToFill = false;
         foreach (FillTileInfo info in FillTiles)
         {
             if (info.isNeedFill)
             {
-                flag = true;
+                hasBlankToFill = true;
                 break;
             }
         }
-        if (!flag)
+        if (!hasBlankToFill)
         {
             if (isFillGame)
             {

@@ -506,16 +506,16 @@ public class PoetryGameViewController : Singleton<PoetryGameViewController>
     {
         bool isAllMatch = true;
 
-        foreach (var temp in PoetrySentenceTiles)
+        foreach (var sentenceTiles in PoetrySentenceTiles)
         {
-            if (temp.Find(c => c.isFillArea) == null || temp.Find(c => (c.isFillArea && (c.linkedAvailableTile == null || c.linkedAvailableTile.trans == null))) != null)
+            if (sentenceTiles.Find(c => c.isFillArea) == null || sentenceTiles.Find(c => (c.isFillArea && (c.linkedAvailableTile == null || c.linkedAvailableTile.trans == null))) != null)
             {
                 continue;
             }
 
             bool isMatch = true;
 
-            foreach (var ttile in temp)
+            foreach (var ttile in sentenceTiles)
             {
                 if (ttile.isFillArea)
                 {
@@ -528,7 +528,7 @@ public class PoetryGameViewController : Singleton<PoetryGameViewController>
 
             if (isMatch)
             {
-                foreach (var tileInfo in temp)
+                foreach (var tileInfo in sentenceTiles)
                 {
                     if (tileInfo.isFillArea)
                     {
@@ -555,7 +555,7 @@ public class PoetryGameViewController : Singleton<PoetryGameViewController>
             {
                 Singleton<SoundController>.Instance.PlayNotMatch();
 
-                foreach (var tileInfo in temp)
+                foreach (var tileInfo in sentenceTiles)
                 {
                     if (tileInfo.isFillArea)
                     {

@@ -394,17 +394,17 @@ public class RiddleGameViewController : Singleton<RiddleGameViewController>
 
     public void AvaTileReturnToOriginColor()
     {
-        int isFullTileCount = 0;
+        int linkedTileCount = 0;
         foreach (var item in AllTiles)
         {
             if (item.linkedAvaInfo != null && item.linkedAvaInfo.trans != null)
             {
-                isFullTileCount++;
+                linkedTileCount++;
             }
         }
 
         // Acts only when exactly one slot is still empty, for example 3 of 4 filled.
-        if (isFullTileCount == AllTiles.Count - 1)
+        if (linkedTileCount == AllTiles.Count - 1)
         {
             foreach (var item in AllTiles)
             {
@@ -802,13 +802,13 @@ public class RiddleGameViewController : Singleton<RiddleGameViewController>
     #endregion
     public void RefreshViewText()
     {
-        Transform topWidgets = mTilesTrans.parent;
-        TextMeshProUGUI mLevelText = topWidgets.Find("TopWidgets/LevelText").GetComponent<TextMeshProUGUI>();
-        TextMeshProUGUI coinText = topWidgets.Find("TopWidgets/CoinBg/CoinText").GetComponent<TextMeshProUGUI>();
-        TextMeshProUGUI mStarText = this.mStarText.GetComponent<TextMeshProUGUI>();
-        mLevelText.text = "第" + GetCurLevel().ToString() + "关";
+        Transform content = mTilesTrans.parent;
+        TextMeshProUGUI levelText = content.Find("TopWidgets/LevelText").GetComponent<TextMeshProUGUI>();
+        TextMeshProUGUI coinText = content.Find("TopWidgets/CoinBg/CoinText").GetComponent<TextMeshProUGUI>();
+        TextMeshProUGUI starText = mStarText.GetComponent<TextMeshProUGUI>();
+        levelText.text = "第" + GetCurLevel().ToString() + "关";
         coinText.text = Singleton<UserDataController>.Instance.BackpackData.UserCoin.ToString();
-        mStarText.text = GetStarCount().ToString();
+        starText.text = GetStarCount().ToString();
 
         RefreshHintBtnCountText();
         RefreshFindBtnCountText();

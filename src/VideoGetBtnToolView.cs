@@ -74,25 +74,25 @@ public class VideoGetBtnToolView : MonoBehaviour
 
     private void InitTool()
     {
-        Sprite shouSp = Resources.Load("Images/View/GameView/hint_icon", typeof(Sprite)) as Sprite;
-        Sprite findSp = Resources.Load("Images/View/GameView/seek_icon", typeof(Sprite)) as Sprite;
-        Sprite autoCombinationSp = Resources.Load("Images/View/GameView/find_icon", typeof(Sprite)) as Sprite;
+        Sprite hintSp = Resources.Load("Images/View/GameView/hint_icon", typeof(Sprite)) as Sprite;
+        Sprite seekSp = Resources.Load("Images/View/GameView/seek_icon", typeof(Sprite)) as Sprite;
+        Sprite findSp = Resources.Load("Images/View/GameView/find_icon", typeof(Sprite)) as Sprite;
         Sprite refreshSp = Resources.Load("Images/View/CombinationGameView/refresh_icon", typeof(Sprite)) as Sprite;
 
         // A ToolType matching none of these branches keeps the prefab's own sprite and text.
         if (ToolType == ButtonToolType.HintButton)
         {
-            mToolImage.sprite = shouSp;
+            mToolImage.sprite = hintSp;
             mToolText.text = "显示成语的首尾字";
         }
         else if (ToolType == ButtonToolType.SeekButton)
         {
-            mToolImage.sprite = findSp;
+            mToolImage.sprite = seekSp;
             mToolText.text = "找到成语的第一个字";
         }
         else if (ToolType == ButtonToolType.FindButton)
         {
-            mToolImage.sprite = autoCombinationSp;
+            mToolImage.sprite = findSp;
             mToolText.text = "去除干扰字";
         }
         else if (ToolType == ButtonToolType.RefreshButton)
