@@ -31,11 +31,8 @@ public class CombinationGameLevelConfig
     /// <returns></returns>
     public static CombinationGameLevelConfig LoadFromPath(string path)
     {
-        CombinationGameIdiom idioms;
         // Resources.Load returns null when the asset is missing, and then reading .text throws.
-        UnityEngine.TextAsset jsonText = Resources.Load<UnityEngine.TextAsset>(path);
-        string jsonString = jsonText.text;
-        idioms = JsonMapper.ToObject<CombinationGameIdiom>(jsonString);
+        CombinationGameIdiom idioms = JsonMapper.ToObject<CombinationGameIdiom>(Resources.Load<TextAsset>(path).text);
 
         CombinationGameLevelConfig config = new CombinationGameLevelConfig();
         config.Level = new CombinationGameLevel();
@@ -44,12 +41,10 @@ public class CombinationGameLevelConfig
         config.Level.Idioms = idioms;
 
  
-        CombinationGameIdiomPosition idiomPositions;
         // Every level reads the same IdiomPositions file, so positions are shared and only the
         // idiom list varies per level.
-        UnityEngine.TextAsset jsonText1 = Resources.Load<UnityEngine.TextAsset>(string.Format("Data/CombinationGameLevels/Jsons/{0}", "IdiomPositions"));
-        string jsonString1 = jsonText1.text;
-        idiomPositions = JsonMapper.ToObject<CombinationGameIdiomPosition>(jsonString1);
+        CombinationGameIdiomPosition idiomPositions = JsonMapper.ToObject<CombinationGameIdiomPosition>(
+            Resources.Load<TextAsset>(string.Format("Data/CombinationGameLevels/Jsons/{0}", "IdiomPositions")).text);
 
         config.Level.Positions.Init();
         config.Level.Positions = idiomPositions;

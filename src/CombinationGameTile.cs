@@ -32,9 +32,9 @@ public class CombinationGameTile : MonoBehaviour
     private void InitTileParams() {
         // This tint is set in code and captured as the colour that MaskToOrigin restores, so
         // changing it in the prefab has no effect.
-        mTileMask.color = new Color(1, (float)204.0/255, (float)25.0/255);
+        mTileMask.color = new Color(1, 204f/255, 25f/255);
         origin_mask_color = mTileMask.color;
-        not_match_mask_color = new Color((float)245.0/255, (float)98.0/255, (float)40.0/255);
+        not_match_mask_color = new Color(245f/255, 98f/255, 40f/255);
 
         origin_text_color = mCharacterText.color;
         isTileInPosition = false;
@@ -113,7 +113,7 @@ public class CombinationGameTile : MonoBehaviour
     }
 
     public void TileMove(Vector3 localPos) {
-        transform.DOLocalMove(localPos, (float)0.2f);
+        transform.DOLocalMove(localPos, 0.2f);
     }
 
     /// <summary>

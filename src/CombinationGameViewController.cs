@@ -255,46 +255,46 @@ public class CombinationGameViewController : Singleton<CombinationGameViewContro
             {
                 // With five idioms the second row has only two labels, so it starts at -124 rather
                 // than -259 and sits under the gaps of the three labels above.
-                return new Vector2(-124 + (logicPos.x - 1) * 259, (float)-41.5);
+                return new Vector2(-124 + (logicPos.x - 1) * 259, -41.5f);
             }
             else
             {
-                return new Vector2(-259 + (logicPos.x - 1) * 259, (float)41.5);
+                return new Vector2(-259 + (logicPos.x - 1) * 259, 41.5f);
             }
         }
         else if(idiomCount == 6)
         {
-            return new Vector2(-259 + (logicPos.x - 1) * 259, (float)-41.5 + (logicPos.y - 1) * 83);
+            return new Vector2(-259 + (logicPos.x - 1) * 259, -41.5f + (logicPos.y - 1) * 83);
         }
         else if(idiomCount == 7)
         {
             if (logicPos.y == 2)
             {
-                return new Vector2(-259 + (logicPos.x - 1) * 259, (float)41.5 - (logicPos.y - 1) * 83);
+                return new Vector2(-259 + (logicPos.x - 1) * 259, 41.5f - (logicPos.y - 1) * 83);
             }
         }
         else if(idiomCount == 9)
         {
             if(logicPos.y == 3)
             {
-                return new Vector2(0, (float)41.5 - (logicPos.y - 1) * 83);
+                return new Vector2(0, 41.5f - (logicPos.y - 1) * 83);
             }
         }
         else if(idiomCount == 10)
         {
             if(logicPos.y == 3)
             {
-                return new Vector2(-124 + (logicPos.x - 1) * 259, (float)41.5 - (logicPos.y - 1) * 83);
+                return new Vector2(-124 + (logicPos.x - 1) * 259, 41.5f - (logicPos.y - 1) * 83);
             }
         }
         else if(idiomCount == 11)
         {
             if(logicPos.y == 3)
             {
-                return new Vector2(-259 + (logicPos.x - 1) * 259, (float)41.5 - (logicPos.y - 1) * 83);
+                return new Vector2(-259 + (logicPos.x - 1) * 259, 41.5f - (logicPos.y - 1) * 83);
             }
         }
-        return new Vector2(-378 + (logicPos.x - 1) * 252, (float)41.5 - (logicPos.y - 1) * 83);
+        return new Vector2(-378 + (logicPos.x - 1) * 252, 41.5f - (logicPos.y - 1) * 83);
     }
 
     private void BuildTiles()

@@ -52,7 +52,7 @@ public class GameView : MonoBehaviour
     /// controller callback can call RefreshStackTiles.
     /// </summary>
     private void Awake() {
-        mTilesParent = transform.Find("Bg/Content/Tiles") as Transform;
+        mTilesParent = transform.Find("Bg/Content/Tiles");
         InitStackText();
     }
     /// <summary>
@@ -380,7 +380,6 @@ public class GameView : MonoBehaviour
     /// </summary>
     /// <param name="index"></param>
     private void ScrollViewJumpTo(int index) {
-        int translationCount = Singleton<GameViewController>.Instance.GetTranslation().Count;
         // This is passed to SetSnapTargetItemIndex as its second argument, a large speed or
         // duration value for the snap.
         float deleteTransitionTime = 10000f;

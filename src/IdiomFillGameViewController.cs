@@ -1241,7 +1241,6 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
         if (unfinishIdioms.Count != 0)
         {
             //横纵坐标是否相同
-            int temp1 = (unfinishIdioms[0].First().logicPos - unfinishIdioms[0].Last().logicPos).x;
             bool IsSameHoriPos = (unfinishIdioms[0].First().logicPos - unfinishIdioms[0].Last().logicPos).y == 0;
             List<FillTileInfo> unfinishIdiom = new List<FillTileInfo>();
             // When the selected cell lies in two unfinished idioms and the first is vertical, the

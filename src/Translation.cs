@@ -69,8 +69,7 @@ public class Translation : MonoBehaviour
         // shrinks to normal; the two steps run in sequence.
         IdiomBg.transform.localPosition = new Vector3(IdiomBg.transform.localPosition.x, IdiomBg.transform.localPosition.y - 100, IdiomBg.transform.localPosition.z);
         Sequence s = DOTween.Sequence();
-        Tweener tweener1 = IdiomBg.transform.DOLocalMoveY(posY, 0.4f).SetEase(Ease.InBack);
-        Tweener tweener2 = IdiomBg.transform.DOScale(Vector3.one, 0.3f).SetEase(Ease.InOutBack);
-        s.Append(tweener1).Append(tweener2);
+        s.Append(IdiomBg.transform.DOLocalMoveY(posY, 0.4f).SetEase(Ease.InBack))
+            .Append(IdiomBg.transform.DOScale(Vector3.one, 0.3f).SetEase(Ease.InOutBack));
     }
 }
