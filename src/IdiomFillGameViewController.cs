@@ -1060,21 +1060,21 @@ public class IdiomFillGameViewController : Singleton<IdiomFillGameViewController
 
                         // If the selected cell also lies in a crossing idiom whose blanks are now
                         // all filled, that idiom plays the success effects as well.
-                        foreach (List<FillTileInfo> idioms1 in IdiomTiles)
+                        foreach (List<FillTileInfo> crossIdioms in IdiomTiles)
                         {
-                            if (idioms1.Contains(SelectedTile)&& idioms1!=idioms)
+                            if (crossIdioms.Contains(SelectedTile)&& crossIdioms!=idioms)
                             {
-                                if (idioms1.Find(c => c.isNeedFill) != null)
+                                if (crossIdioms.Find(c => c.isNeedFill) != null)
                                 {
                                     break;
                                 }
                                 else
                                 {
-                                    foreach (FillTileInfo info in idioms1)
+                                    foreach (FillTileInfo info in crossIdioms)
                                     {
                                         info.trans.GetComponent<FillGameTile>().MatchSuccess();
                                         info.trans.GetComponent<FillGameTile>().ShowCoinAni(0);
-                                        info.trans.GetComponent<FillGameTile>().TileScaleAni(idioms1.IndexOf(info));
+                                        info.trans.GetComponent<FillGameTile>().TileScaleAni(crossIdioms.IndexOf(info));
                                     }
                                 }
                             }
